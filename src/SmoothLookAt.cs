@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[AddComponentMenu("Camera-Control/Smooth Look At")]
+public class SmoothLookAt : MonoBehaviour
+{
+	public Transform target;
+
+	public float damping;
+
+	public bool smooth;
+
+	public Vector3 ypos;
+
+	public SmoothLookAt()
+	{
+		damping = 6f;
+		smooth = true;
+	}
+
+	/// <summary>
+	/// Aims at target plus ypos. With smooth set, it slerps at damping × deltaTime per frame
+	/// instead of snapping.
+	/// </summary>
+	public virtual void LateUpdate()
+	{
+		if ((bool)target)
+		{
+			if (smooth)
+			{
+				Quaternion quaternion = Quaternion.LookRotation(target.position + ypos - ((Component)this).transform.position);
+				((Component)this).transform.rotation = Quaternion.Slerp(((Component)this).transform.rotation, quaternion, Time.deltaTime * damping);
+			}
+			else
+			{
+				((Component)this).transform.LookAt(target.position + ypos);
+			}
+		}
+	}
+
+	public virtual void Start()
+	{
+		// Freezing rotation keeps physics from fighting the rotation this script sets.
+		if ((bool)((Component)this).rigidbody)
+		{
+			((Component)this).rigidbody.freezeRotation = true;
+		}
+	}
+}
