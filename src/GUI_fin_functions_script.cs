@@ -89,7 +89,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 		if(toggleSub){
 			menuMail.SetActiveRecursively(true);
 			if(PlayerPrefs.HasKey("email"))
-				txtFld.Text = PlayerPrefs.GetString("email");
+				textt = txtFld.Text = PlayerPrefs.GetString("email");
 		}
 		else 
 			menuMail.SetActiveRecursively(false);
@@ -188,7 +188,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 		log.active = true;
 		log.Text = "submitting score ...";
 
-		WWW download = new WWW("http://203.0.113.7/apis/scores.php?action=savescore&chaine=" + clef);
+		WWW download = new WWW(scene_manager_script.scoreServer + "/apis/scores.php?action=savescore&chaine=" + clef);
 
 		yield return download;
 		

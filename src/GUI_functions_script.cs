@@ -512,7 +512,7 @@ public class GUI_functions_script : MonoBehaviour
 		msgLoading.Text = "Loading ...";
 		if (!breaking)
 		{
-			WWW download = new WWW("http://203.0.113.7/apis/wapitruck.php?action=getranks");
+			WWW download = new WWW(scene_manager_script.scoreServer + "/apis/wapitruck.php?action=getranks");
 			yield return download;
 			// On failure the loading text stays visible with the error message and the lists keep
 			// their old rows.

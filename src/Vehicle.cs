@@ -502,8 +502,8 @@ public class Vehicle : MonoBehaviour
 
 	public virtual void GetInput()
 	{
-		throttle = InputManagerWeb.throttle;
-		steer = InputManagerWeb.steer;
+		throttle = InputManagerIphone.throttle;
+		steer = InputManagerIphone.steer;
 		return;
 	}
 

@@ -33,6 +33,9 @@ public class scene_manager_script : MonoBehaviour {
 
 	public static float score = 10000000;
 
+	// Address of the score server that both score URLs are built on; the host points it elsewhere.
+	public static string scoreServer = "http://203.0.113.7";
+
 	public static float itemToLoad;
 	public static bool loadingFrame;
 	public static float bytesLoaded;

@@ -1,0 +1,89 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BootTests
+{
+	[Theory]
+	[InlineData(false, "GUI_menu 2")]
+	[InlineData(true, "GUI_menu 1")]
+	public void BootGoesFromTheLogoToTheNameEntryOfThePlatformsMenu(bool iphone, string menu)
+	{
+		string printed = Play.Boot(iphone) + Play.Do("wait 2", "show");
+		Assert.Contains("LoadLevel scene_preload\nLoadLevelAdditive scene_manager\nLoadLevel " + menu, printed);
+		Assert.Equal(new[] { "scene_manager", menu }, Engine.Loaded);
+		Assert.Contains("on: menuName", printed);
+		Assert.Contains("text field: []", printed);
+		Assert.Equal(iphone ? 0 : 2, scene_manager_script.plateforme);
+		Assert.True(Play.Get<AudioSource>("musiqueSource").isPlaying);
+	}
+
+	[Fact]
+	public void TheSceneManagerReadsTheSavedVolumes()
+	{
+		Play.Boot();
+		PlayerPrefs.SetFloat("general", 0.8f);
+		PlayerPrefs.SetFloat("musique", 0.25f);
+		Play.Do("press decoName");
+		Engine.Load("scene_manager", true);
+		Assert.Equal(0.25f, scene_manager_script.volumeMusique);
+		Assert.Equal(0.2f, scene_manager_script.musiqueSource_S.volume, 3);
+	}
+
+	[Fact]
+	public void TextIdGivesTheEntryInTheSystemsLanguage()
+	{
+		Play.Boot();
+		Assert.Equal("Welcome", scene_manager_script.textID(0));
+		scene_manager_script.langue = SystemLanguage.French.ToString();
+		Assert.Equal("Bienvenue", scene_manager_script.textID(0));
+		Assert.Equal("Crédits", scene_manager_script.textID(6));
+	}
+
+	[Fact]
+	public void ScaleGivesAPercentOfTheScreen()
+	{
+		Play.Boot(true);
+		Assert.Equal(158, scene_manager_script.scaleX(33));
+		Assert.Equal(105, scene_manager_script.scaleY(33));
+	}
+
+	[Fact]
+	public void GotoPageLoadsThatScene()
+	{
+		Play.Boot();
+		scene_manager_script.gotoPage("GUI_fin 2");
+		Assert.Contains("LoadLevel GUI_fin 2", Play.Do("wait 0.02"));
+	}
+
+	[Fact]
+	public void HideMakesTheLoadingImageClear()
+	{
+		Play.Boot();
+		var image = new GameObject("image").AddComponent<GUITexture>();
+		preload_script.loading = image;
+		preload_script.hide();
+		Assert.Equal(0, image.color.a);
+	}
+
+	[Fact]
+	public void TinyXmlReaderReadsTagsAndContentUpToAClosingTag()
+	{
+		var xml = new TinyXmlReader("<a><b x=\"1\"> one </b><c>two</c></a><d>three</d>");
+		Assert.True(xml.Read());
+		Assert.Equal("a", xml.tagName);
+		Assert.True(xml.Read("a"));
+		Assert.Equal("b x=\"1\"", xml.tagName);
+		Assert.Equal("one", xml.content);
+		Assert.True(xml.Read("a"));
+		Assert.False(xml.isOpeningTag);
+		Assert.True(xml.Read("a"));
+		Assert.Equal("two", xml.content);
+		Assert.True(xml.Read("a"));
+		Assert.False(xml.Read("a"));
+		Assert.True(xml.Read());
+		Assert.Equal("three", xml.content);
+		Assert.True(xml.Read());
+		Assert.False(xml.Read());
+	}
+}

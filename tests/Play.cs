@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the host does and feeds it typed commands; each start resets the
+/// game's static state.</summary>
+public static class Play
+{
+	static readonly ScoreServer server = new ScoreServer();
+	static readonly Dictionary<FieldInfo, object> initial = typeof(scene_manager_script).Assembly.GetTypes()
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
+
+	static object Copy(object value) => value is UnityScript.Lang.Array a ? new UnityScript.Lang.Array(a.Cast<object>().ToArray()) : value;
+	public static string ServerUrl => server.Url;
+
+	public static string Boot(bool iphone = false, string serverUrl = null)
+	{
+		foreach (var field in initial) field.Key.SetValue(null, Copy(field.Value));
+		return Capture(() => { Program.Start(iphone, serverUrl ?? ServerUrl); Engine.Run(0.1f); });
+	}
+
+	/// <summary>Runs the commands and returns what they printed.</summary>
+	public static string Do(params string[] lines) => Capture(() => { foreach (string l in lines) Commands.Run(l); });
+
+	static string Capture(Action action)
+	{
+		TextWriter before = Console.Out;
+		var text = new StringWriter();
+		Console.SetOut(text);
+		try { action(); }
+		finally { Console.SetOut(before); }
+		return text.ToString();
+	}
+
+	public static GameObject Find(string name) => Engine.Objects().FirstOrDefault(g => g.name == name);
+	public static T Get<T>(string name) where T : Component => Find(name).GetComponent<T>();
+	public static T Script<T>() where T : MonoBehaviour => Engine.Behaviours().OfType<T>().Last();
+}
