@@ -90,6 +90,8 @@ public static class Commands
 		{
 			if (g.GetComponent<SpriteText>() is SpriteText t && t.Text != "" && !InList(g)) s.AppendLine("  " + g.name + ": " + t.Text);
 			if (g.GetComponent<UISlider>() is UISlider sl) s.AppendLine("  " + g.name + " = " + sl.Value.ToString("0.00", CultureInfo.InvariantCulture));
+			if (g.GetComponent<PackedSprite>() is PackedSprite sp) s.AppendLine("  " + g.name + " at " + sp.screenPosition + ", roll " + g.transform.eulerAngles.z.ToString("0.0", CultureInfo.InvariantCulture));
+			if (g.GetComponent<Camera>() is Camera c && c.enabled) s.AppendLine("  " + g.name + " at " + g.transform.position + " looking " + g.transform.forward);
 			if (g.GetComponent<UIScrollList>() is UIScrollList list)
 				foreach (GameObject row in list.rows.Where(r => r.active))
 					s.AppendLine("  " + g.name + " | " + string.Join(" | ", row.transform.Cast<Transform>().Select(c => c.GetComponent<SpriteText>()?.Text)));

@@ -107,6 +107,7 @@ public static class Scenes
 		f.panelToHide = pages.Concat(new[] { f.panel1.gameObject, f.panel2.gameObject, f.panel3.gameObject }).ToArray();
 		f.classementPanelToHide = new[] { f.panel1.gameObject, f.panel2.gameObject, f.panel3.gameObject };
 		f.SPT_truck.AddComponent<guiTruck>();
+		f.SPT_truck.AddComponent<PackedSprite>();
 		var look = New("menuCamera").AddComponent<SmoothLookAt>();
 		look.gameObject.AddComponent<Camera>();
 		look.transform.position = new Vector3(0, 3, -10);

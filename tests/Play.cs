@@ -39,7 +39,7 @@ public static class Play
 		return text.ToString();
 	}
 
-	public static GameObject Find(string name) => Engine.Objects().FirstOrDefault(g => g.name == name);
+	public static GameObject Find(string name) => Engine.Objects(false).FirstOrDefault(g => g.name == name);
 	public static T Get<T>(string name) where T : Component => Find(name).GetComponent<T>();
 	public static T Script<T>() where T : MonoBehaviour => Engine.Behaviours().OfType<T>().Last();
 }

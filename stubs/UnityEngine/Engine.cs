@@ -79,7 +79,7 @@ namespace UnityEngine
 			foreach (GameObject o in g.Hierarchy().ToList()) { o.Destroy(); objects.Remove(o); }
 		}
 
-		public static IEnumerable<GameObject> Objects() => objects.Where(g => !g.destroyed && g.active).ToList();
+		public static IEnumerable<GameObject> Objects(bool activeOnly = true) => objects.Where(g => !g.destroyed && (g.active || !activeOnly)).ToList();
 		public static int SceneOf(GameObject g) => g.scene;
 
 		public static void Frame()
