@@ -123,7 +123,7 @@ public static class Scenes
 	{
 		GameObject t = New(name);
 		t.layer = 8;
-		t.AddComponent<Rigidbody>().mass = 2000;
+		t.AddComponent<Rigidbody>().mass = 3000;
 		var box = t.AddComponent<BoxCollider>();
 		box.size = new Vector3(2.5f, 2, 5);
 		box.center = new Vector3(0, 0.5f, 0);
@@ -163,7 +163,7 @@ public static class Scenes
 		v.downgradeGearLimit = 1500;
 		v.upgradeGearLimit = 3500;
 		v.maxEngineRPM = 5000;
-		v.Bikepower = 5000;
+		v.Bikepower = 7500;
 		v.steeringreduction = 50;
 		Fill(v);
 		return Engine.MakePrefab(t);
@@ -182,7 +182,7 @@ public static class Scenes
 		v.gearArray = new[] { 14f, 10f, 7.5f, 6f, 5f };
 		v.downgradeGearLimit = 1500;
 		v.upgradeGearLimit = 3500;
-		v.Bikepower = 5000;
+		v.Bikepower = 7500;
 		v.steeringreduction = 50;
 		Fill(v);
 		return Engine.MakePrefab(t);
@@ -246,10 +246,10 @@ public static class Scenes
 		GameObject checks = New("checkpoints");
 		for (int i = 0; i < 3; i++)
 		{
-			float a = 2 * Mathf.PI * i / 3;
+			float a = Mathf.PI * i / 2;
 			var cp = New("cp" + i, checks).AddComponent<BoxCollider>();
 			cp.isTrigger = true;
-			cp.size = new Vector3(60, 10, 4);
+			cp.size = new Vector3(140, 10, 4);
 			cp.transform.position = At(a);
 			cp.transform.rotation = Along(a);
 		}

@@ -134,6 +134,7 @@ namespace UnityEngine
 			{
 				if (c is Transform) continue;
 				var clone = (Component)c.CloneShallow();
+				clone.Cloned();
 				if (clone is MonoBehaviour b) b.awoken = b.mainDone = b.started = false;
 				copy.Attach(clone);
 				map[c] = clone;
@@ -165,6 +166,9 @@ namespace UnityEngine
 		public Collider collider => GetComponent<Collider>();
 		public Animation animation => GetComponent<Animation>();
 		public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
+
+		/// <summary>A copy made by Instantiate gets state of its own here.</summary>
+		internal virtual void Cloned() { }
 	}
 
 	public class Behaviour : Component

@@ -90,8 +90,14 @@ namespace UnityEngine
 		public Vector3 velocity, angularVelocity, centerOfMass;
 		public bool freezeRotation;
 		internal Vector3 force;
-		internal readonly HashSet<Collider> inside = new HashSet<Collider>();
-		internal readonly HashSet<Rigidbody> touching = new HashSet<Rigidbody>();
+		internal HashSet<Collider> inside = new HashSet<Collider>();
+		internal HashSet<Rigidbody> touching = new HashSet<Rigidbody>();
+
+		internal override void Cloned()
+		{
+			inside = new HashSet<Collider>();
+			touching = new HashSet<Rigidbody>();
+		}
 		public void AddRelativeForce(Vector3 f) => force += transform.TransformDirection(f);
 		public void AddForceAtPosition(Vector3 f, Vector3 position) => force += f;
 	}
