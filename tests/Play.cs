@@ -26,6 +26,13 @@ public static class Play
 		return Capture(() => { Program.Start(iphone, serverUrl ?? ServerUrl); Engine.Run(0.1f); });
 	}
 
+	/// <summary>Names the player, sets up a race in the menu and starts it; returns what was printed.</summary>
+	public static string Race(string mode = "raceSel", int track = 1, int diff = 1, int truck = 1, float seconds = 6)
+	{
+		string setup = mode == "championSel" ? "press diffSel" + diff : "press trackSel" + track + (mode == "trainingSel" ? "" : "\npress diffSel" + diff);
+		return Boot() + Do(("type Ann\nwait 0.1\npress validName\npress togRace\npress " + mode + "\n" + setup + "\npress truckSel" + truck + "\npress loadGame\nwait " + seconds).Split('\n'));
+	}
+
 	/// <summary>Runs the commands and returns what they printed.</summary>
 	public static string Do(params string[] lines) => Capture(() => { foreach (string l in lines) Commands.Run(l); });
 
