@@ -228,11 +228,11 @@ public static class Scenes
 		New("inputs").AddComponent<InputManagerIphone>();
 	}
 
-	/// <summary>A loop of waypoints (an ellipse per track), three checkpoints on it, six start slots
-	/// before the line, the skid marks and the preview flight.</summary>
+	/// <summary>A loop of waypoints (a circle, of its own radius per track), three checkpoints on it,
+	/// six start slots before the line, the skid marks and the preview flight.</summary>
 	static void Track(int track)
 	{
-		float rx = new[] { 150f, 170f, 190f }[track - 1], rz = new[] { 150f, 130f, 110f }[track - 1];
+		float rx = new[] { 150f, 125f, 175f }[track - 1], rz = rx;
 		const int count = 120;
 		Vector3 At(float a) => new Vector3(rx * Mathf.Cos(a), 0, rz * Mathf.Sin(a));
 		Quaternion Along(float a) => Quaternion.LookRotation(new Vector3(-rx * Mathf.Sin(a), 0, rz * Mathf.Cos(a)));

@@ -33,6 +33,26 @@ public static class Play
 		return Boot() + Do(("type Ann\nwait 0.1\npress validName\npress togRace\npress " + mode + "\n" + setup + "\npress truckSel" + truck + "\npress loadGame\nwait " + seconds).Split('\n'));
 	}
 
+	/// <summary>Drives the started race as a player would, by tilt toward the road a few waypoints
+	/// ahead and the accelerate button, until the player's three laps are done.</summary>
+	public static string DriveThreeLaps()
+	{
+		string printed = "";
+		for (int i = 0; i < 600 && game_manager_script.lapNum < game_manager_script.lapMax + 1; i++)
+		{
+			Transform truck = GameObject.FindWithTag("Player").transform;
+			Transform[] road = game_manager_script.waypoints;
+			Vector3 ahead = truck.InverseTransformPoint(road[(truckClassAhead(truck) + 4) % road.Length].position);
+			float speed = truck.InverseTransformDirection(truck.GetComponent<Rigidbody>().velocity).z * 3.6f;
+			float angle = Mathf.Rad2Deg * (float)Math.Atan(4 * 2 * ahead.x / ahead.sqrMagnitude);
+			float steer = Mathf.Clamp(angle / (45 / (1 + Mathf.Abs(speed) / 50)), -1, 1);
+			printed += Do("tilt " + (-steer * 0.5f).ToString(System.Globalization.CultureInfo.InvariantCulture), "hold accelerate 0.2");
+		}
+		return printed;
+	}
+
+	static int truckClassAhead(Transform truck) => truck.GetComponent<Vehicle>().truckClassReference.curvePoint;
+
 	/// <summary>Runs the commands and returns what they printed.</summary>
 	public static string Do(params string[] lines) => Capture(() => { foreach (string l in lines) Commands.Run(l); });
 
@@ -45,6 +65,10 @@ public static class Play
 		finally { Console.SetOut(before); }
 		return text.ToString();
 	}
+
+	/// <summary>Column c (1-3) of the six rows of the results table, as shown.</summary>
+	public static string[] Column(string shown, int c) =>
+		Enumerable.Range(1, 6).Select(r => shown.Split('\n').First(l => l.StartsWith("  row" + r + "." + c + ": ")).Split(": ")[1]).ToArray();
 
 	public static GameObject Find(string name) => Engine.Objects(false).FirstOrDefault(g => g.name == name);
 	public static T Get<T>(string name) where T : Component => Find(name).GetComponent<T>();

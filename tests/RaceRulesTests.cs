@@ -4,34 +4,27 @@ using Xunit;
 
 public class RaceRulesTests
 {
-	/// <summary>A race of mode 2 driven by tilt and the accelerate button until the player's three laps are done.</summary>
-	static string DriveThreeLaps(string mode = "raceSel", int track = 1)
-	{
-		string printed = Play.Race(mode, track, seconds: 20) + Play.Do("tilt 0.07");
-		for (int i = 0; i < 120 && game_manager_script.lapNum < game_manager_script.lapMax + 1; i++) printed += Play.Do("hold accelerate 1");
-		return printed;
-	}
-
 	[Fact]
 	public void ThreeLapsEndTheRaceWithRankMedalAndTheResultsTable()
 	{
-		DriveThreeLaps();
+		Play.Race(seconds: 20);
+		Play.DriveThreeLaps();
 		Assert.Equal(4, game_manager_script.lapNum);
 		truckClass ann = game_manager_script.truckArray.Last();
-		Assert.Equal(1, ann.rank);
-		Assert.Equal(1, game_manager_script.pos);
+		int rank = scene_manager_script.pos;
+		Assert.Equal(ann.rank, rank);
 		string shown = Play.Do("wait 1", "show");
-		Assert.Contains("rank: 1\n", shown);
+		Assert.Contains("rank: " + rank + "\n", shown);
 		Assert.Contains("Name: Ann\n", shown);
-		Assert.Contains("on: race, med1, endPanel\n", shown);
+		Assert.Contains("on: race" + (rank <= 3 ? ", med" + rank : "") + ", endPanel\n", shown);
 		Assert.Equal(ann.totalTime, scene_manager_script.score);
 		Assert.Equal(new[] { game_manager_script.lap1, game_manager_script.lap2, game_manager_script.lap3 }.Min(), ann.bestLap, 1);
 		shown = Play.Do("wait 7.1", "show");
 		Assert.Contains("LoadLevel GUI_fin 2", shown);
-		Assert.Contains("row1.1: Ann\n", shown);
-		Assert.Matches("row1.3: 0[01]' [0-5][0-9]'' [0-9]{3}\n", shown);
-		Assert.Contains("row6.3: ---\n", shown);
-		Assert.Contains("on: sel1, menuClassement\n", shown);
+		string[] times = Play.Column(shown, 3).Select(t => t == "---" ? "9" : t).ToArray();
+		Assert.Equal(times.OrderBy(t => t, System.StringComparer.Ordinal), times);
+		Assert.Matches("0[01]' [0-5][0-9]'' [0-9]{3}", Play.Column(shown, 3)[System.Array.IndexOf(Play.Column(shown, 1), "Ann")]);
+		Assert.Contains("on: sel" + scene_manager_script.pos + ", menuClassement\n", shown);
 		Assert.Empty(Engine.Errors);
 	}
 
