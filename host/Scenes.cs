@@ -150,41 +150,38 @@ public static class Scenes
 		GameObject t = Truck("truck", true);
 		t.tag = "Player";
 		var v = t.AddComponent<Vehicle>();
-		v.frontWheels = new[] { t.transform.Find("wheelFL"), t.transform.Find("wheelFR") };
-		v.rearWheels = new[] { t.transform.Find("wheelBL"), t.transform.Find("wheelBR") };
-		v.partL = t.transform.Find("partL").gameObject;
-		v.partR = t.transform.Find("partR").gameObject;
 		v.bodyObj = t.transform.Find("truck_body").gameObject;
 		v.cockpitObj = New("cockpit", t);
 		GameObject wheel = New("steering_wheel", v.cockpitObj);
 		wheel.AddComponent<Animation>();
 		wheel.AddComponent<SteeringWheelAnimator>();
-		v.gearArray = new[] { 14f, 10f, 7.5f, 6f, 5f };
-		v.downgradeGearLimit = 1500;
-		v.upgradeGearLimit = 3500;
 		v.maxEngineRPM = 5000;
-		v.Bikepower = 7500;
-		v.steeringreduction = 50;
-		Fill(v);
-		return Engine.MakePrefab(t);
+		return Drive(v, t);
 	}
 
 	static GameObject AiTruck()
 	{
 		GameObject t = Truck("truckIA", false);
 		var v = t.AddComponent<vehicleia>();
-		v.frontWheels = new[] { t.transform.Find("wheelFL"), t.transform.Find("wheelFR") };
-		v.rearWheels = new[] { t.transform.Find("wheelBL"), t.transform.Find("wheelBR") };
-		v.partL = t.transform.Find("partL").gameObject;
-		v.partR = t.transform.Find("partR").gameObject;
 		v.tabHigh = new[] { t.transform.Find("body").gameObject };
 		v.tabLow = new[] { New("body_low", t, false) };
+		return Drive(v, t);
+	}
+
+	/// <summary>The inspector values both truck scripts share (wheels, sparks, gearbox, power); the truck becomes a prefab.</summary>
+	static GameObject Drive(dynamic v, GameObject t)
+	{
+		Transform Part(string name) => t.transform.Find(name);
+		v.frontWheels = new[] { Part("wheelFL"), Part("wheelFR") };
+		v.rearWheels = new[] { Part("wheelBL"), Part("wheelBR") };
+		v.partL = Part("partL").gameObject;
+		v.partR = Part("partR").gameObject;
 		v.gearArray = new[] { 14f, 10f, 7.5f, 6f, 5f };
-		v.downgradeGearLimit = 1500;
-		v.upgradeGearLimit = 3500;
-		v.Bikepower = 7500;
-		v.steeringreduction = 50;
-		Fill(v);
+		v.downgradeGearLimit = 1500f;
+		v.upgradeGearLimit = 3500f;
+		v.Bikepower = 7500f;
+		v.steeringreduction = 50f;
+		Fill((Component)v);
 		return Engine.MakePrefab(t);
 	}
 

@@ -62,7 +62,7 @@ namespace UnityEngine
 			LoadPending();
 		}
 
-		/// <summary>The live objects of the scene loaded last that has one with this behaviour.</summary>
+		/// <summary>Every behaviour on the objects that are not destroyed, active or not.</summary>
 		public static IEnumerable<MonoBehaviour> Behaviours() =>
 			objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
 
