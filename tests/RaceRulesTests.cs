@@ -48,6 +48,24 @@ public class RaceRulesTests
 	}
 
 	[Fact]
+	public void OpponentsTimeShowsAsUnfinishedUntilTheirLastLap()
+	{
+		Play.Race(seconds: 30);
+		var ia = Engine.Behaviours().OfType<vehicleia>().First();
+		Assert.All(game_manager_script.truckArray.Take(5), t => Assert.True(t.totalTime > 3000));
+		Assert.True(game_manager_script.truckArray.Last().totalTime < 3000);
+		Collider[] cp = game_manager_script.checkpoints;
+		var check = typeof(vehicleia).GetField("check", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		while (ia.truckClassReference.lap <= game_manager_script.lapMax)
+			ia.OnTriggerEnter(cp[(int)check.GetValue(ia) % game_manager_script.lapMax]);
+		Play.Do("wait 0.02");
+		float time = ia.truckClassReference.totalTime;
+		Assert.InRange(time, 10, 30);
+		Play.Do("wait 1");
+		Assert.Equal(time, ia.truckClassReference.totalTime);
+	}
+
+	[Fact]
 	public void RanksGoByLapThenWaypointThenDistance()
 	{
 		Play.Boot();

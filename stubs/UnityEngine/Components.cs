@@ -41,7 +41,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material material = new Material();
 		public Vector3 size = Vector3.one;
 		public Bounds bounds => new Bounds(transform.position, size);
@@ -114,7 +113,6 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		public string text = "", error;
 		public MovieTexture movie = new MovieTexture();
-		public bool isDone => true;
 
 		public WWW(string url)
 		{

@@ -239,7 +239,7 @@ namespace UnityEngine
 		public static float time, deltaTime = Engine.FrameTime, timeScale = 1;
 	}
 
-	public enum SystemLanguage { English, French, German, Spanish, Italian, Unknown }
+	public enum SystemLanguage { English, French }
 
 	public static class Application
 	{
@@ -258,7 +258,7 @@ namespace UnityEngine
 		public static int width = 1024, height = 768;
 	}
 
-	public enum KeyCode { None, A, P, V, Space, Return, Escape }
+	public enum KeyCode { P, V, Space }
 
 	/// <summary>Set by the host: held keys with the time they are released, touches and tilt.</summary>
 	public static class Input

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f;
+		public float dynamicFriction = 0.6f;
 	}
 
 	public class Collider : Component
@@ -38,7 +38,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct JointSpring { public float spring, damper, targetPosition; }
+	public struct JointSpring { public float spring, damper; }
 
 	public struct WheelFrictionCurve { public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness; }
 
