@@ -42,7 +42,7 @@ public static class Play
 		{
 			Transform truck = GameObject.FindWithTag("Player").transform;
 			Transform[] road = game_manager_script.waypoints;
-			Vector3 ahead = truck.InverseTransformPoint(road[(truckClassAhead(truck) + 4) % road.Length].position);
+			Vector3 ahead = truck.InverseTransformPoint(road[(truck.GetComponent<Vehicle>().truckClassReference.curvePoint + 4) % road.Length].position);
 			float speed = truck.InverseTransformDirection(truck.GetComponent<Rigidbody>().velocity).z * 3.6f;
 			float angle = Mathf.Rad2Deg * (float)Math.Atan(4 * 2 * ahead.x / ahead.sqrMagnitude);
 			float steer = Mathf.Clamp(angle / (45 / (1 + Mathf.Abs(speed) / 50)), -1, 1);
@@ -50,8 +50,6 @@ public static class Play
 		}
 		return printed;
 	}
-
-	static int truckClassAhead(Transform truck) => truck.GetComponent<Vehicle>().truckClassReference.curvePoint;
 
 	/// <summary>Runs the commands and returns what they printed.</summary>
 	public static string Do(params string[] lines) => Capture(() => { foreach (string l in lines) Commands.Run(l); });

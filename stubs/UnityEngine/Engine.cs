@@ -260,7 +260,7 @@ namespace UnityEngine
 
 	public enum KeyCode { P, V, Space }
 
-	/// <summary>Set by the host: held keys with the time they are released, touches and tilt.</summary>
+	/// <summary>Set by the host: held keys with the frames they stay down, touches and tilt.</summary>
 	public static class Input
 	{
 		public static Vector3 acceleration;
@@ -309,13 +309,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static Object[] FindObjectsOfTypeAll(Type type)
-		{
-			var found = Texture.all.Where(type.IsInstanceOfType).ToList();
-			var result = System.Array.CreateInstance(type, found.Count);
-			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
-			return (Object[])result;
-		}
+		public static Object[] FindObjectsOfTypeAll(Type type) => Object.ArrayOf(type, Texture.all);
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

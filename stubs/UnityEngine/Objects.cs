@@ -59,7 +59,13 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			var found = Engine.objects.Where(g => g.active).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToList();
+			return ArrayOf(type, Engine.objects.Where(g => g.active).SelectMany(g => g.components));
+		}
+
+		/// <summary>The objects of that type, in an array of that type, as the engine's finders return them.</summary>
+		internal static Object[] ArrayOf(Type type, IEnumerable<Object> objects)
+		{
+			var found = objects.Where(type.IsInstanceOfType).ToList();
 			var result = System.Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
 			return (Object[])result;
