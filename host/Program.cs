@@ -14,16 +14,21 @@ public static class Program
 		bool iphone = args.Contains("--iphone");
 		int at = Array.IndexOf(args, "--server");
 		using var server = at < 0 ? new ScoreServer() : null;
-		Start(iphone, at < 0 ? server.Url : args[at + 1]);
+		Start(iphone, at < 0 ? server.Url : args[at + 1], PrefsFile);
 		string line;
 		while ((line = Console.ReadLine()) != null) Commands.Run(line);
 		return 0;
 	}
 
-	/// <summary>A new run: the engine reset, the scenes registered, the server set, the logo loaded.</summary>
-	public static void Start(bool iphone, string serverUrl)
+	/// <summary>Where the game's saved settings are kept between starts.</summary>
+	public static readonly string PrefsFile = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "truck-racing", "prefs.txt");
+
+	/// <summary>A new run: the engine reset, the saved settings read (none without a file), the scenes
+	/// registered, the server set, the logo loaded.</summary>
+	public static void Start(bool iphone, string serverUrl, string prefsFile = null)
 	{
 		Engine.Reset();
+		PlayerPrefs.Open(prefsFile);
 		Scenes.Register(iphone);
 		scene_manager_script.scoreServer = serverUrl;
 		Engine.Load("logo");
@@ -49,9 +54,10 @@ public static class Commands
 				break;
 			case "type": Engine.Typed += arg; break;
 			case "slide":
-				GameObject slider = Engine.Objects().FirstOrDefault(g => g.name == two[0] && g.GetComponent<UISlider>() != null);
-				if (slider == null) Console.WriteLine("no slider " + two[0]);
-				else slider.GetComponent<UISlider>().Value = Number(two[1]);
+				UISlider slider = Engine.Objects().Select(g => g.name == two[0] ? g.GetComponent<UISlider>() : null).FirstOrDefault(s => s != null);
+				if (slider == null) { Console.WriteLine("no slider " + two[0]); break; }
+				slider.Value = Mathf.Clamp01(Number(two[1]));
+				Engine.Invoke(slider.scriptWithMethodToInvoke, slider.methodToInvoke);
 				break;
 			case "key":
 				int frames = Frames(Number(two[1]));

@@ -106,6 +106,8 @@ public static class Scenes
 		Under(f.panel3, f.list3);
 		f.panelToHide = pages.Concat(new[] { f.panel1.gameObject, f.panel2.gameObject, f.panel3.gameObject }).ToArray();
 		f.classementPanelToHide = new[] { f.panel1.gameObject, f.panel2.gameObject, f.panel3.gameObject };
+		foreach (var (slider, method) in new[] { (f.slider1, "updateSlider1"), (f.slider2, "updateSlider2"), (f.slider3, "updateSlider3") })
+			(slider.scriptWithMethodToInvoke, slider.methodToInvoke) = (f, method);
 		f.SPT_truck.AddComponent<guiTruck>();
 		f.SPT_truck.AddComponent<PackedSprite>();
 		var look = New("menuCamera").AddComponent<SmoothLookAt>();

@@ -329,8 +329,8 @@ public class GUI_functions_script : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Championship skips track selection and goes straight to difficulty. Unlike the other modes
-	/// it does not clear the track and truck toggles.
+	/// Championship skips track selection and goes straight to difficulty. Like the other modes it
+	/// clears the track and truck toggles.
 	/// </summary>
 	public virtual void championSel()
 	{
@@ -351,6 +351,11 @@ public class GUI_functions_script : MonoBehaviour
 		((UIRadioBtn)raceTab1).Value = false;
 		((UIRadioBtn)raceTab2).Value = false;
 		((UIRadioBtn)raceTab3).Value = false;
+		toggleTrack3 = false;
+		toggleTrack2 = false;
+		toggleTrack1 = false;
+		toggletruck1 = false;
+		toggletruck2 = false;
 	}
 
 	/// <summary>
@@ -629,6 +634,14 @@ public class GUI_functions_script : MonoBehaviour
 	public virtual void updateRace()
 	{
 		resetRace();
+		toggleEntrainement = false;
+		toggleCourse = false;
+		toggleChampionnat = false;
+		toggleTrack3 = false;
+		toggleTrack2 = false;
+		toggleTrack1 = false;
+		toggletruck1 = false;
+		toggletruck2 = false;
 		panelVide1.SetActiveRecursively(false);
 		panelVide2.SetActiveRecursively(false);
 		panelVide3.SetActiveRecursively(false);

@@ -36,7 +36,6 @@ public class UIPanelManager : MonoBehaviour
 	public void BringIn(int index)
 	{
 		var panels = Panels();
-		if (panels[index] == CurrentPanel) return;
 		foreach (UIPanelBase p in panels) p.gameObject.SetActiveRecursively(false);
 		CurrentPanel = panels[index];
 		CurrentPanel.gameObject.SetActiveRecursively(true);
@@ -57,9 +56,12 @@ public class UIRadioBtn : MonoBehaviour
 
 public class UIPanelTab : UIRadioBtn { }
 
+/// <summary>A drag sets Value and calls the method wired to the slider.</summary>
 public class UISlider : MonoBehaviour
 {
 	public float Value;
+	public MonoBehaviour scriptWithMethodToInvoke;
+	public string methodToInvoke;
 }
 
 public class UITextField : MonoBehaviour

@@ -19,15 +19,19 @@ public class BootTests
 	}
 
 	[Fact]
-	public void TheSceneManagerReadsTheSavedVolumes()
+	public void ASecondStartFindsTheSavedNameAndVolumes()
 	{
-		Play.Boot();
-		PlayerPrefs.SetFloat("general", 0.8f);
-		PlayerPrefs.SetFloat("musique", 0.25f);
-		Play.Do("press decoName");
-		Engine.Load("scene_manager", true);
-		Assert.Equal(0.25f, scene_manager_script.volumeMusique);
-		Assert.Equal(0.2f, scene_manager_script.musiqueSource_S.volume, 3);
+		string file = System.IO.Path.GetTempFileName();
+		try
+		{
+			Play.Boot(prefsFile: file);
+			Play.Do("type Ann", "wait 0.1", "press validName", "press togOpt", "slide slider1 0.8", "slide slider2 0.25");
+			string shown = Play.Boot(prefsFile: file) + Play.Do("wait 2", "show");
+			Assert.Contains("msg: Welcome - Ann\n", shown);
+			Assert.Contains("on: menuBase\n", shown);
+			Assert.Equal(0.2f, scene_manager_script.musiqueSource_S.volume, 3);
+		}
+		finally { System.IO.File.Delete(file); }
 	}
 
 	[Fact]

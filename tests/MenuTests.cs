@@ -65,11 +65,15 @@ public class MenuTests
 		Play.Do("press trackSel3", "press truckSel1", "press truckSel1");
 		Assert.Equal(0, scene_manager_script.truck);
 		Assert.Contains("on: menuBase, truckPage, truckSelection\n", Play.Do("show"));
-		Play.Do("press championSel");
+		Play.Do("press truckSel1", "press championSel");
 		Assert.Equal(3, scene_manager_script.gameMode);
 		Assert.Contains("on: menuBase, diffSelection\n", Play.Do("show"));
+		Assert.Contains("on: menuBase, truckPage, startPage\n", Play.Do("press diffSel2", "press truckSel1", "show"));
+		Assert.Equal(1, scene_manager_script.truck);
 		Play.Do("press togRace");
 		Assert.True(Play.Find("SPT_truck").active);
+		Assert.Contains("on: menuBase, diffSelection\n", Play.Do("press togRace", "press championSel", "show"));
+		Assert.Equal(3, scene_manager_script.gameMode);
 	}
 
 	[Fact]
@@ -77,12 +81,11 @@ public class MenuTests
 	{
 		Named();
 		Assert.Contains("slider2 = 0.50", Play.Do("press togOpt", "show"));
-		Play.Do("slide slider1 0.8", "press updateSlider1", "slide slider2 0.25", "press updateSlider2", "slide slider3 0.1", "press updateSlider3", "wait 0.02");
-		Assert.Equal((0.8f, 0.25f, 0.1f), (PlayerPrefs.GetFloat("general"), PlayerPrefs.GetFloat("musique"), PlayerPrefs.GetFloat("fx")));
+		Play.Do("slide slider1 0.8", "slide slider2 1.7", "slide slider3 0.1", "wait 0.02");
+		Assert.Equal((0.8f, 1f, 0.1f), (PlayerPrefs.GetFloat("general"), PlayerPrefs.GetFloat("musique"), PlayerPrefs.GetFloat("fx")));
 		Assert.Equal(0.1f, scene_manager_script.volumeFx);
-		Assert.Equal(0.2f, scene_manager_script.musiqueSource_S.volume, 3);
-		Play.Do("press togOpt", "press togOpt");
-		Assert.Equal(0.8f, Play.Get<UISlider>("slider1").Value);
+		Assert.Equal(0.8f, scene_manager_script.musiqueSource_S.volume, 3);
+		Assert.Contains("slider1 = 0.80\n  slider2 = 1.00\n  slider3 = 0.10\n", Play.Do("press togOpt", "press togOpt", "show"));
 	}
 
 	[Fact]

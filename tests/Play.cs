@@ -20,10 +20,10 @@ public static class Play
 	static object Copy(object value) => value is UnityScript.Lang.Array a ? new UnityScript.Lang.Array(a.Cast<object>().ToArray()) : value;
 	public static string ServerUrl => server.Url;
 
-	public static string Boot(bool iphone = false, string serverUrl = null)
+	public static string Boot(bool iphone = false, string serverUrl = null, string prefsFile = null)
 	{
 		foreach (var field in initial) field.Key.SetValue(null, Copy(field.Value));
-		return Capture(() => { Program.Start(iphone, serverUrl ?? ServerUrl); Engine.Run(0.1f); });
+		return Capture(() => { Program.Start(iphone, serverUrl ?? ServerUrl, prefsFile); Engine.Run(0.1f); });
 	}
 
 	/// <summary>Names the player, sets up a race in the menu and starts it; returns what was printed.</summary>

@@ -41,7 +41,7 @@ public class ResultsTests
 	{
 		using var server = new ScoreServer();
 		Results(server.Url);
-		foreach (var (name, track, score) in new[] { ("Bob", 2, 75.4321f), ("Cy", 2, 61.5f), ("Dee", 3, 130.05f) })
+		foreach (var (name, track, score) in new[] { ("Bob", 2, 75.4321f), ("Cy", 2, 61.5f) })
 		{
 			scene_manager_script.player_name = name;
 			scene_manager_script.track = track;
@@ -50,11 +50,13 @@ public class ResultsTests
 		}
 		string shown = Play.Do("press home", "wait 0.1", "press togClass", "wait 0.1", "show");
 		Assert.DoesNotContain("list1 |", shown);
-		Assert.Contains("on: menuBase, panel1\n", shown);
+		Assert.Contains("on: menuBase, panel1\n", Play.Do("press togClass", "press togClass", "wait 0.1", "show"));
 		Play.Script<GUI_functions_script>().wizard.BringIn(1);
+		Play.Get<UIScrollList>("list1").ScrollListTo(0.5f);
+		Play.Get<UIScrollList>("list2").ScrollListTo(0.5f);
 		shown = Play.Do("press updateList", "show");
 		Assert.Contains("list2 | 1 | Cy | 1'01''500\n  list2 | 2 | Bob | 1'15''432\n", shown);
-		Assert.Equal(0, Play.Get<UIScrollList>("list2").scrollPosition);
+		Assert.Equal((0.5f, 0f), (Play.Get<UIScrollList>("list1").scrollPosition, Play.Get<UIScrollList>("list2").scrollPosition));
 		scene_manager_script.scoreServer = "http://127.0.0.1:9";
 		scene_manager_script.gotoPage("GUI_menu 2");
 		Assert.Contains("msgLoading: Loading fail.", Play.Do("wait 0.1", "press togClass", "wait 0.1", "show"));

@@ -3,6 +3,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -45,7 +47,6 @@ namespace UnityEngine
 			Typed = "";
 			Time.time = 0; Time.timeScale = 1; Time.deltaTime = FrameTime;
 			Input.Reset();
-			PlayerPrefs.prefs.Clear();
 			Random.rng = new System.Random(1);
 			Physics.Reset();
 			Texture.all.Clear();
@@ -200,7 +201,12 @@ namespace UnityEngine
 			if (r.wait is WaitForSeconds w) r.until = Time.time + w.seconds;
 		}
 
-		internal static void Queue(string name, bool additive) => pending.Add((name, additive));
+		/// <summary>A later LoadLevel in the same frame takes the place of an earlier one.</summary>
+		internal static void Queue(string name, bool additive)
+		{
+			if (!additive) pending.RemoveAll(p => !p.additive);
+			pending.Add((name, additive));
+		}
 
 		static void LoadPending()
 		{
@@ -208,6 +214,7 @@ namespace UnityEngine
 			{
 				var (name, additive) = pending[0];
 				pending.RemoveAt(0);
+				if (!Scenes.ContainsKey(name)) { Console.WriteLine("Level '" + name + "' couldn't be loaded: no such scene"); continue; }
 				Console.WriteLine((additive ? "LoadLevelAdditive " : "LoadLevel ") + name);
 				if (!additive)
 				{
@@ -249,8 +256,11 @@ namespace UnityEngine
 		public static void LoadLevelAdditive(string name) => Engine.Queue(name, true);
 		public static bool CanStreamedLevelBeLoaded(string name) => true;
 		public static float GetStreamProgressForLevel(string name) => 1;
-		public static void ExternalCall(string functionName, params object[] args) =>
-			Console.WriteLine("ExternalCall " + functionName + "(" + string.Join(", ", args) + ")");
+		/// <summary>Calls the web page's script: printed in the web player, nothing elsewhere.</summary>
+		public static void ExternalCall(string functionName, params object[] args)
+		{
+			if (isWebPlayer) Console.WriteLine("ExternalCall " + functionName + "(" + string.Join(", ", args) + ")");
+		}
 	}
 
 	public static class Screen
@@ -290,16 +300,35 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>In memory, for the run.</summary>
+	/// <summary>Kept in the file the host names: read at start, written whenever the game changes a
+	/// value; in memory only when no file is named.</summary>
 	public static class PlayerPrefs
 	{
-		internal static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+		static string file;
+
+		public static void Open(string path)
+		{
+			file = path;
+			prefs.Clear();
+			if (path == null || !File.Exists(path)) return;
+			foreach (string[] p in File.ReadAllLines(path).Select(l => l.Split('\t', 3)).Where(p => p.Length == 3))
+				prefs[p[0]] = p[1] == "f" ? float.Parse(p[2], CultureInfo.InvariantCulture) : p[2];
+		}
+
+		static void Save()
+		{
+			if (file == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+			File.WriteAllLines(file, prefs.Select(p => p.Key + (p.Value is float f ? "\tf\t" + f.ToString("R", CultureInfo.InvariantCulture) : "\ts\t" + p.Value)));
+		}
+
 		public static bool HasKey(string key) => prefs.ContainsKey(key);
-		public static void DeleteKey(string key) => prefs.Remove(key);
+		public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
 		public static float GetFloat(string key) => prefs.TryGetValue(key, out object v) ? (float)v : 0;
-		public static void SetFloat(string key, float value) => prefs[key] = value;
+		public static void SetFloat(string key, float value) { prefs[key] = value; Save(); }
 		public static string GetString(string key) => prefs.TryGetValue(key, out object v) ? (string)v : "";
-		public static void SetString(string key, string value) => prefs[key] = value;
+		public static void SetString(string key, string value) { prefs[key] = value; Save(); }
 	}
 
 	public static class Debug
