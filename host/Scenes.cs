@@ -139,8 +139,8 @@ public static class Scenes
 		for (int i = 0; i < 4; i++)
 		{
 			GameObject w = New(new[] { "wheelFL", "wheelFR", "wheelBL", "wheelBR" }[i], t);
-			w.transform.localPosition = new Vector3(i % 2 == 0 ? -1 : 1, 0, i < 2 ? 1.8f : -1.8f);
-			w.AddComponent<Renderer>();
+			w.transform.localPosition = new Vector3(i % 2 == 0 ? -1 : 1, -0.3f, i < 2 ? 1.8f : -1.8f);
+			w.AddComponent<Renderer>().size = Vector3.one * 0.1f;
 		}
 		New("partL", t).AddComponent<ParticleEmitter>();
 		New("partR", t).AddComponent<ParticleEmitter>();
@@ -158,7 +158,9 @@ public static class Scenes
 		wheel.AddComponent<Animation>();
 		wheel.AddComponent<SteeringWheelAnimator>();
 		v.maxEngineRPM = 5000;
-		return Drive(v, t);
+		GameObject prefab = Drive(v, t);
+		foreach (AudioSource engine in new[] { v.engineIdleSrc, v.engineLowOnSrc, v.engineHighOnSrc, v.engineLowOffSrc }) engine.Play();
+		return prefab;
 	}
 
 	static GameObject AiTruck()
@@ -167,10 +169,12 @@ public static class Scenes
 		var v = t.AddComponent<vehicleia>();
 		v.tabHigh = new[] { t.transform.Find("body").gameObject };
 		v.tabLow = new[] { New("body_low", t, false) };
+		v.wheelRadius = 0.05f;
 		return Drive(v, t);
 	}
 
-	/// <summary>The inspector values both truck scripts share (wheels, sparks, gearbox, power); the truck becomes a prefab.</summary>
+	/// <summary>The inspector values both truck scripts share (wheels, sparks, gearbox, power); the truck becomes a
+	/// prefab with its brake light off. Small wheels (0.05 m) let the game's fixed brake torque stop the truck in a few seconds.</summary>
 	static GameObject Drive(dynamic v, GameObject t)
 	{
 		Transform Part(string name) => t.transform.Find(name);
@@ -178,12 +182,13 @@ public static class Scenes
 		v.rearWheels = new[] { Part("wheelBL"), Part("wheelBR") };
 		v.partL = Part("partL").gameObject;
 		v.partR = Part("partR").gameObject;
-		v.gearArray = new[] { 14f, 10f, 7.5f, 6f, 5f };
+		v.gearArray = new[] { 1.4f, 1f, 0.75f, 0.6f, 0.5f };
 		v.downgradeGearLimit = 1500f;
 		v.upgradeGearLimit = 3500f;
-		v.Bikepower = 7500f;
+		v.Bikepower = 750f;
 		v.steeringreduction = 50f;
 		Fill((Component)v);
+		v.brakeObject.active = false;
 		return Engine.MakePrefab(t);
 	}
 
@@ -236,7 +241,7 @@ public static class Scenes
 		Vector3 At(float a) => new Vector3(rx * Mathf.Cos(a), 0, rz * Mathf.Sin(a));
 		Quaternion Along(float a) => Quaternion.LookRotation(new Vector3(-rx * Mathf.Sin(a), 0, rz * Mathf.Cos(a)));
 		var road = New("road").AddComponent<BoxCollider>();
-		road.size = new Vector3(1000, 1, 1000);
+		road.size = new Vector3(10000, 1, 10000);
 		road.center = new Vector3(0, -0.5f, 0);
 		road.material.dynamicFriction = 0.25f;
 		GameObject points = New("waypoints");

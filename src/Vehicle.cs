@@ -263,7 +263,8 @@ public class Vehicle : MonoBehaviour
 		UpdateWheelGraphics();
 		// The first pass through checkpoints[0] counts lap 1, so finishing lapMax laps leaves
 		// lapNum at lapMax + 1. Game mode 1 never ends the race here.
-		if (lapNum == game_manager_script.lapMax + 1 && scene_manager_script.gameMode != 1)
+		// The place and score are taken once, at the finish.
+		if (lapNum == game_manager_script.lapMax + 1 && scene_manager_script.gameMode != 1 && initTime != 0)
 		{
 			endRace = true;
 			// Zero stops the timer update below, which freezes the score at the finish time.

@@ -189,7 +189,7 @@ public class gui_script : MonoBehaviour {
 		}
 		
 		//keyboard
-		if(Input.GetKey(KeyCode.P))
+		if(Input.GetKey(KeyCode.P) && !game_manager_script.raceInit)
 		{
 			// Flag makes a held key toggle once, acting again only after release.
 			if(!boolPause)

@@ -40,8 +40,12 @@ public sealed class ScoreServer : IDisposable
 			string answer = null;
 			lock (scores)
 			{
-				if (path == "/apis/scores.php" && action == "savescore") answer = Save(context.Request.QueryString["chaine"]);
-				else if (path == "/apis/wapitruck.php" && action == "getranks") answer = Ranks();
+				try
+				{
+					if (path == "/apis/scores.php" && action == "savescore") answer = Save(context.Request.QueryString["chaine"]);
+					else if (path == "/apis/wapitruck.php" && action == "getranks") answer = Ranks();
+				}
+				catch (Exception) { answer = null; }
 			}
 			byte[] body = Encoding.UTF8.GetBytes(answer ?? "not found");
 			context.Response.StatusCode = answer == null ? 404 : 200;

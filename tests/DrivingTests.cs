@@ -35,6 +35,7 @@ public class DrivingTests
 		Assert.True(Vehicle.steer > 0.9f);
 		Assert.InRange((Player.transform.eulerAngles.y - heading + 360) % 360, 10, 180);
 		Assert.True(GameObject.FindWithTag("skidmark").GetComponent<Skidmarks>().count > 0);
+		Assert.Matches("gam: -(1[5-9]|2[0-9])\n", Play.Do("hold brake 6", "show"));
 	}
 
 	[Fact]

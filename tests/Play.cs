@@ -51,6 +51,15 @@ public static class Play
 		return printed;
 	}
 
+	/// <summary>Passes an opponent's checkpoints in order until its last lap is done.</summary>
+	public static void Finish(vehicleia ia)
+	{
+		Collider[] cp = game_manager_script.checkpoints;
+		FieldInfo check = typeof(vehicleia).GetField("check", BindingFlags.Instance | BindingFlags.NonPublic);
+		while (ia.truckClassReference.lap <= game_manager_script.lapMax)
+			ia.OnTriggerEnter(cp[(int)check.GetValue(ia) % game_manager_script.lapMax]);
+	}
+
 	/// <summary>Runs the commands and returns what they printed.</summary>
 	public static string Do(params string[] lines) => Capture(() => { foreach (string l in lines) Commands.Run(l); });
 

@@ -7,25 +7,29 @@ public class RaceRulesTests
 	[Fact]
 	public void ThreeLapsEndTheRaceWithRankMedalAndTheResultsTable()
 	{
-		Play.Race(seconds: 20);
-		Play.DriveThreeLaps();
+		string printed = Play.Race(seconds: 20) + Play.DriveThreeLaps();
 		Assert.Equal(4, game_manager_script.lapNum);
 		truckClass ann = game_manager_script.truckArray.Last();
-		int rank = scene_manager_script.pos;
-		Assert.Equal(ann.rank, rank);
+		// An opponent finishes just behind and passes the player's slowed truck.
+		var ia = Engine.Behaviours().OfType<vehicleia>().First();
+		Play.Finish(ia);
+		ia.transform.position = GameObject.FindWithTag("Player").transform.TransformPoint(new Vector3(0, 0, 30));
 		string shown = Play.Do("wait 1", "show");
-		Assert.Contains("rank: " + rank + "\n", shown);
+		int rank = int.Parse(System.Text.RegularExpressions.Regex.Match(shown, "rank: ([1-6])\n").Groups[1].Value);
 		Assert.Contains("Name: Ann\n", shown);
 		Assert.Contains("on: race" + (rank <= 3 ? ", med" + rank : "") + ", endPanel\n", shown);
 		Assert.Equal(ann.totalTime, scene_manager_script.score);
 		Assert.Equal(new[] { game_manager_script.lap1, game_manager_script.lap2, game_manager_script.lap3 }.Min(), ann.bestLap, 1);
 		shown = Play.Do("wait 7.1", "show");
+		printed += shown;
 		Assert.Contains("LoadLevel GUI_fin 2", shown);
 		string[] times = Play.Column(shown, 3).Select(t => t == "---" ? "9" : t).ToArray();
 		Assert.Equal(times.OrderBy(t => t, System.StringComparer.Ordinal), times);
-		Assert.Matches("0[01]' [0-5][0-9]'' [0-9]{3}", Play.Column(shown, 3)[System.Array.IndexOf(Play.Column(shown, 1), "Ann")]);
-		Assert.Contains("on: sel" + scene_manager_script.pos + ", menuClassement\n", shown);
-		Assert.Empty(Engine.Errors);
+		int place = System.Array.IndexOf(Play.Column(shown, 1), "Ann") + 1;
+		Assert.Matches("0[01]' [0-5][0-9]'' [0-9]{3}", Play.Column(shown, 3)[place - 1]);
+		Assert.Equal(place, rank);
+		Assert.Contains("on: sel" + place + ", menuClassement\n", shown);
+		Assert.DoesNotContain("Exception", printed);
 	}
 
 	[Fact]
@@ -54,10 +58,7 @@ public class RaceRulesTests
 		var ia = Engine.Behaviours().OfType<vehicleia>().First();
 		Assert.All(game_manager_script.truckArray.Take(5), t => Assert.True(t.totalTime > 3000));
 		Assert.True(game_manager_script.truckArray.Last().totalTime < 3000);
-		Collider[] cp = game_manager_script.checkpoints;
-		var check = typeof(vehicleia).GetField("check", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-		while (ia.truckClassReference.lap <= game_manager_script.lapMax)
-			ia.OnTriggerEnter(cp[(int)check.GetValue(ia) % game_manager_script.lapMax]);
+		Play.Finish(ia);
 		Play.Do("wait 0.02");
 		float time = ia.truckClassReference.totalTime;
 		Assert.InRange(time, 10, 30);

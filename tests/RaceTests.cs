@@ -83,7 +83,10 @@ public class RaceTests
 	[Fact]
 	public void PauseStopsTimeAndResumesOnlyTheSoundsThatWerePlaying()
 	{
-		Play.Race(seconds: 20);
+		Play.Race(seconds: 3);
+		string printed = Play.Do("key P 0.1", "wait 1", "key P 0.1", "wait 20", "show");
+		Assert.DoesNotContain("Exception", printed);
+		Assert.Contains("on: race\n", printed);
 		var game = Play.Script<game_manager_script>();
 		AudioSource silent = game.soundStart2;
 		silent.Stop();

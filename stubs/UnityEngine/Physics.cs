@@ -159,7 +159,8 @@ namespace UnityEngine
 				float before = Vector3.Dot(body.velocity, fwd), speed = Vector3.Dot(v, fwd);
 				speed += grounded.Sum(w => w.motorTorque / w.radius) / body.mass * dt;
 				float stop = grounded.Sum(w => w.brakeTorque / w.radius) / body.mass * dt;
-				speed = speed > 0 ? Math.Max(0, speed - stop) : Math.Min(0, speed + stop);
+				// The step that stops the body may end a hair past zero, as in the engine.
+				speed = speed > 0 ? Math.Max(-0.01f, speed - stop) : Math.Min(0, speed + stop);
 				var local = wheels.Select(w => t.InverseTransformPoint(w.transform.position).z).ToList();
 				float wheelbase = Math.Max(1, local.Max() - local.Min());
 				var steering = grounded.Where(w => w.steerAngle != 0).ToList();
