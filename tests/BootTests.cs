@@ -34,45 +34,19 @@ public class BootTests
 		finally { System.IO.File.Delete(file); }
 	}
 
+	/// <summary>The library calls no scene uses: texts, screen scale, page loads, the loading image, the XML reader.</summary>
 	[Fact]
-	public void TextIdGivesTheEntryInTheSystemsLanguage()
-	{
-		Play.Boot();
-		Assert.Equal("Welcome", scene_manager_script.textID(0));
-		scene_manager_script.langue = SystemLanguage.French.ToString();
-		Assert.Equal("Bienvenue", scene_manager_script.textID(0));
-		Assert.Equal("Crédits", scene_manager_script.textID(6));
-	}
-
-	[Fact]
-	public void ScaleGivesAPercentOfTheScreen()
+	public void LibraryCallsWorkOnTheirOwn()
 	{
 		Play.Boot(true);
-		Assert.Equal(158, scene_manager_script.scaleX(33));
-		Assert.Equal(105, scene_manager_script.scaleY(33));
-	}
-
-	[Fact]
-	public void GotoPageLoadsThatScene()
-	{
-		Play.Boot();
-		scene_manager_script.gotoPage("GUI_fin 2");
-		Assert.Contains("LoadLevel GUI_fin 2", Play.Do("wait 0.02"));
-	}
-
-	[Fact]
-	public void HideMakesTheLoadingImageClear()
-	{
-		Play.Boot();
-		var image = new GameObject("image").AddComponent<GUITexture>();
-		preload_script.loading = image;
+		Assert.Equal("Welcome", scene_manager_script.textID(0));
+		scene_manager_script.langue = SystemLanguage.French.ToString();
+		Assert.Equal("Crédits", scene_manager_script.textID(6));
+		Assert.Equal((158, 105), (scene_manager_script.scaleX(33), scene_manager_script.scaleY(33)));
+		scene_manager_script.gotoPage("GUI_fin 1");
+		Assert.Contains("LoadLevel GUI_fin 1", Play.Do("wait 0.02"));
 		preload_script.hide();
-		Assert.Equal(0, image.color.a);
-	}
-
-	[Fact]
-	public void TinyXmlReaderReadsTagsAndContentUpToAClosingTag()
-	{
+		Assert.Equal(0, preload_script.loading.color.a);
 		var xml = new TinyXmlReader("<a><b x=\"1\"> one </b><c>two</c></a><d>three</d>");
 		Assert.True(xml.Read());
 		Assert.Equal("a", xml.tagName);

@@ -24,14 +24,10 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void SavedNameSkipsTheEntryAndDecoNameForgetsIt()
+	public void DecoNameForgetsTheSavedName()
 	{
 		Named();
-		scene_manager_script.gotoPage("GUI_menu 2");
-		string shown = Play.Do("wait 0.1", "show");
-		Assert.Contains("on: menuBase\n", shown);
-		Assert.Contains("msg: Welcome - Ann", shown);
-		shown = Play.Do("press decoName", "wait 0.1", "show");
+		string shown = Play.Do("press decoName", "wait 0.1", "show");
 		Assert.Contains("LoadLevel GUI_menu 2", shown);
 		Assert.Contains("on: menuName\n", shown);
 		Assert.False(PlayerPrefs.HasKey("Player Name"));

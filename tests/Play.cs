@@ -77,7 +77,9 @@ public static class Play
 	public static string[] Column(string shown, int c) =>
 		Enumerable.Range(1, 6).Select(r => shown.Split('\n').First(l => l.StartsWith("  row" + r + "." + c + ": ")).Split(": ")[1]).ToArray();
 
-	public static GameObject Find(string name) => Engine.Objects(false).FirstOrDefault(g => g.name == name);
+	/// <summary>An object by name, active or not, in the hierarchies that hold the game's behaviours.</summary>
+	public static GameObject Find(string name) => Engine.Behaviours().Select(b => b.transform.root).Distinct().SelectMany(Tree).FirstOrDefault(g => g.name == name);
+	static IEnumerable<GameObject> Tree(Transform t) => new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(Tree));
 	public static T Get<T>(string name) where T : Component => Find(name).GetComponent<T>();
 	public static T Script<T>() where T : MonoBehaviour => Engine.Behaviours().OfType<T>().Last();
 }

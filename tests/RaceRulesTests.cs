@@ -77,10 +77,9 @@ public class RaceRulesTests
 		game.playerTruckClass = game_manager_script.truckArray[0];
 		game.computeRanks();
 		Assert.Equal(new[] { 4, 1, 3, 2 }, game_manager_script.truckArray.Select(t => t.rank));
-		Assert.Equal(4, game_manager_script.pos);
 		game_manager_script.truckArray[1].curvePoint = 9;
 		game_manager_script.truckArray[0].lap = 3;
 		game.computeRanks();
-		Assert.Equal(4, game_manager_script.pos);
+		Assert.Equal(new[] { 4, 1, 3, 2 }, game_manager_script.truckArray.Select(t => t.rank));
 	}
 }

@@ -29,7 +29,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; }
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 	}
 

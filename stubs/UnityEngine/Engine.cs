@@ -16,7 +16,6 @@ namespace UnityEngine
 		public const float FrameTime = 0.02f;
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		public static readonly List<string> Loaded = new List<string>();
-		public static readonly List<string> Errors = new List<string>();
 		public static string Typed = "", Field = "";
 		/// <summary>Whether a text field was drawn in the last frame.</summary>
 		public static bool FieldShown => fieldFrame == frame && frame > 0;
@@ -42,7 +41,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject g in objects) g.Destroy();
-			objects.Clear(); invokes.Clear(); routines.Clear(); pending.Clear(); Loaded.Clear(); Errors.Clear(); sceneNames.Clear();
+			objects.Clear(); invokes.Clear(); routines.Clear(); pending.Clear(); Loaded.Clear(); sceneNames.Clear();
 			building = sceneIndex = frame = 0;
 			Typed = "";
 			Time.time = 0; Time.timeScale = 1; Time.deltaTime = FrameTime;
@@ -57,9 +56,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Loads a scene at once (the first scene); the game's own loads wait for the frame's end.</summary>
-		public static void Load(string name, bool additive = false)
+		public static void Load(string name)
 		{
-			pending.Add((name, additive));
+			pending.Add((name, false));
 			LoadPending();
 		}
 
@@ -80,7 +79,7 @@ namespace UnityEngine
 			foreach (GameObject o in g.Hierarchy().ToList()) { o.Destroy(); objects.Remove(o); }
 		}
 
-		public static IEnumerable<GameObject> Objects(bool activeOnly = true) => objects.Where(g => !g.destroyed && (g.active || !activeOnly)).ToList();
+		public static IEnumerable<GameObject> Objects() => objects.Where(g => !g.destroyed && g.active).ToList();
 		public static int SceneOf(GameObject g) => g.scene;
 
 		public static void Frame()
@@ -169,9 +168,7 @@ namespace UnityEngine
 
 		static void Error(Exception e, string where)
 		{
-			string text = e.GetType().Name + ": " + e.Message + " (" + where + ")";
-			Errors.Add(text);
-			Console.WriteLine(text);
+			Console.WriteLine(e.GetType().Name + ": " + e.Message + " (" + where + ")");
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)

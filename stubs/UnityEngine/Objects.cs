@@ -122,7 +122,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
-		public Renderer renderer => GetComponent<Renderer>();
 		public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 
 		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.active && g.name == name);
@@ -161,7 +160,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public bool active { get => gameObject.active; set => gameObject.active = value; }
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
@@ -171,7 +169,6 @@ namespace UnityEngine
 		public Camera camera => GetComponent<Camera>();
 		public Collider collider => GetComponent<Collider>();
 		public Animation animation => GetComponent<Animation>();
-		public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 
 		/// <summary>A copy made by Instantiate gets state of its own here.</summary>
 		internal virtual void Cloned() { }

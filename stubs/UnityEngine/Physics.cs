@@ -102,7 +102,7 @@ namespace UnityEngine
 		public void AddForceAtPosition(Vector3 f, Vector3 position) => force += f;
 	}
 
-	public struct ContactPoint { public Vector3 point, normal; }
+	public struct ContactPoint { public Vector3 point; }
 
 	public class Collision
 	{
@@ -113,8 +113,6 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
-		public float distance;
 		public Collider collider;
 	}
 
@@ -202,7 +200,7 @@ namespace UnityEngine
 		}
 
 		static Collision Hit(Rigidbody other, Vector3 relative, Vector3 point) =>
-			new Collision { gameObject = other.gameObject, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = Vector3.up } } };
+			new Collision { gameObject = other.gameObject, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point } } };
 
 		static void SendAll(GameObject g, string message, object arg)
 		{
@@ -222,7 +220,7 @@ namespace UnityEngine
 				float near = 0, far = best;
 				if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref near, ref far) || !Slab(origin.y, d.y, b.min.y, b.max.y, ref near, ref far) || !Slab(origin.z, d.z, b.min.z, b.max.z, ref near, ref far)) continue;
 				best = near;
-				hit = new RaycastHit { point = origin + d * near, distance = near, collider = c };
+				hit = new RaycastHit { collider = c };
 			}
 			return hit.collider != null;
 		}
