@@ -41,11 +41,11 @@ public class UIPanelManager : MonoBehaviour
 		CurrentPanel.gameObject.SetActiveRecursively(true);
 	}
 
-	/// <summary>The next panel; past the last one the last stays in.</summary>
+	/// <summary>The next panel; past the last one nothing changes.</summary>
 	public void MoveForward()
 	{
-		var panels = Panels();
-		BringIn(System.Math.Min(panels.IndexOf(CurrentPanel) + 1, panels.Count - 1));
+		int next = Panels().IndexOf(CurrentPanel) + 1;
+		if (next < Panels().Count) BringIn(next);
 	}
 }
 

@@ -14,13 +14,13 @@ public class RaceRulesTests
 		var ia = Engine.Behaviours().OfType<vehicleia>().First();
 		Play.Finish(ia);
 		ia.transform.position = GameObject.FindWithTag("Player").transform.TransformPoint(new Vector3(0, 0, 30));
-		string shown = Play.Do("wait 1", "show");
+		string shown = Play.Do("wait 3", "show");
 		int rank = int.Parse(System.Text.RegularExpressions.Regex.Match(shown, "rank: ([1-6])\n").Groups[1].Value);
 		Assert.Contains("Name: Ann\n", shown);
 		Assert.Contains("on: race" + (rank <= 3 ? ", med" + rank : "") + ", endPanel\n", shown);
 		Assert.Equal(ann.totalTime, scene_manager_script.score);
 		Assert.Equal(new[] { game_manager_script.lap1, game_manager_script.lap2, game_manager_script.lap3 }.Min(), ann.bestLap, 1);
-		shown = Play.Do("wait 7.1", "show");
+		shown = Play.Do("wait 5.1", "show");
 		printed += shown;
 		Assert.Contains("LoadLevel GUI_fin 2", shown);
 		string[] times = Play.Column(shown, 3).Select(t => t == "---" ? "9" : t).ToArray();
