@@ -44,8 +44,9 @@ public class UIPanelManager : MonoBehaviour
 	/// <summary>The next panel; past the last one nothing changes.</summary>
 	public void MoveForward()
 	{
-		int next = Panels().IndexOf(CurrentPanel) + 1;
-		if (next < Panels().Count) BringIn(next);
+		var panels = Panels();
+		int next = panels.IndexOf(CurrentPanel) + 1;
+		if (next < panels.Count) BringIn(next);
 	}
 }
 
