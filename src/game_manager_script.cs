@@ -46,6 +46,7 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
     public static int lapNum;
     public static int pos;
     bool loaded;
+    bool ended;
     public int opposantNumber;
     public bool withOpposant;
     public static truckClass[] truckArray;
@@ -187,9 +188,11 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             else pauseOff();
             pauseTemp = pause_bool;
         }
-        // The race is over once lapNum reaches lapMax + 1; solo mode never takes this path.
-        if(lapNum.Equals((lapMax+ 1)) && ((scene_manager_script.gameMode!= 1 )))
+        // The race is over once lapNum reaches lapMax + 1; solo mode never takes this path. The
+        // end screen and the results are started once.
+        if(lapNum.Equals((lapMax+ 1)) && ((scene_manager_script.gameMode!= 1 )) && !ended)
         {
+            ended = true;
             UnityEngine.GameObject guiInputs2= null;
             guiInputs2 = UnityEngine.GameObject.Find("GUI_inputs");
             guiInputs2.GetComponent<gui_script>().startEnd();

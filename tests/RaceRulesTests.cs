@@ -33,6 +33,25 @@ public class RaceRulesTests
 	}
 
 	[Fact]
+	public void SuspendingAsTheTruckCrossesTheLineLoadsTheResultsOnce()
+	{
+		string printed = Play.Race(seconds: 20);
+		var truck = GameObject.FindWithTag("Player").GetComponent<Vehicle>();
+		Collider[] cp = game_manager_script.checkpoints;
+		for (int lap = 1; lap <= 3; lap++)
+		{
+			truck.OnTriggerEnter(cp[1]);
+			truck.OnTriggerEnter(cp[2]);
+			if (lap == 3) printed += Play.Do("suspend");
+			truck.OnTriggerEnter(cp[0]);
+		}
+		printed += Play.Do("wait 9", "show");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(printed, "LoadLevel GUI_fin 2"));
+		Assert.Contains("Ann", Play.Column(printed, 1));
+		Assert.DoesNotContain("Exception", printed);
+	}
+
+	[Fact]
 	public void CheckpointsCountALapOnlyInOrder()
 	{
 		Play.Race(seconds: 20);
