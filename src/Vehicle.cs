@@ -190,7 +190,7 @@ public class Vehicle : MonoBehaviour
 		tarjette2 = tarjette2GO.transform;
 		go = GameObject.Find("game_manager");
 		scpt = go.GetComponent<game_manager_script>();
-		check = game_manager_script.lapMax;
+		check = game_manager_script.checkpoints.Length;
 		skidmarks = GameObject.FindWithTag("skidmark").GetComponent<Skidmarks>();
 		fxVolume = scene_manager_script.volumeFx;
 		generalVolume = 0;
@@ -318,9 +318,9 @@ public class Vehicle : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		// check starts at lapMax, so the first crossing of checkpoint 0 counts. After that, a lap
-		// counts only once checkpoints 1 to lapMax-1 were hit in index order.
-		if (other == game_manager_script.checkpoints[0] && check == game_manager_script.lapMax)
+		// check starts at the checkpoint count, so the first crossing of checkpoint 0 counts. After
+		// that, a lap counts only once the other checkpoints were hit in index order.
+		if (other == game_manager_script.checkpoints[0] && check == game_manager_script.checkpoints.Length)
 		{
 			// The first crossing closes no lap, because the timers were already started when
 			// raceInit cleared.
@@ -342,7 +342,7 @@ public class Vehicle : MonoBehaviour
 		}
 		else
 		{
-			if (other == game_manager_script.checkpoints[check])
+			if (other == game_manager_script.checkpoints[check % game_manager_script.checkpoints.Length])
 			{
 				check = check + 1;
 			}

@@ -180,7 +180,7 @@ public class vehicleia : MonoBehaviour
 		go = GameObject.Find("game_manager");
 		scpt = go.GetComponent<game_manager_script>();
 		
-		check = game_manager_script.lapMax;
+		check = game_manager_script.checkpoints.Length;
 		
 		array3Length = array3dp.Length;
 		
@@ -290,8 +290,9 @@ public class vehicleia : MonoBehaviour
 	{
 	
 		// Reaching checkpoint 0 counts only after every checkpoint has been passed, since check
-		// starts at lapMax. The first crossing starts the race without closing a lap timer.
-		if(other == game_manager_script.checkpoints[0] && check == game_manager_script.lapMax)
+		// starts at the checkpoint count. The first crossing starts the race without closing a lap
+		// timer.
+		if(other == game_manager_script.checkpoints[0] && check == game_manager_script.checkpoints.Length)
 		{
 			
 			if(firstTime)
@@ -309,7 +310,7 @@ public class vehicleia : MonoBehaviour
 			lapNum++;
 		}
 		
-		else if(other == game_manager_script.checkpoints[check])
+		else if(other == game_manager_script.checkpoints[check % game_manager_script.checkpoints.Length])
 		{
 			check++;
 		}

@@ -57,7 +57,7 @@ public static class Play
 		Collider[] cp = game_manager_script.checkpoints;
 		FieldInfo check = typeof(vehicleia).GetField("check", BindingFlags.Instance | BindingFlags.NonPublic);
 		while (ia.truckClassReference.lap <= game_manager_script.lapMax)
-			ia.OnTriggerEnter(cp[(int)check.GetValue(ia) % game_manager_script.lapMax]);
+			ia.OnTriggerEnter(cp[(int)check.GetValue(ia) % cp.Length]);
 	}
 
 	/// <summary>Runs the commands and returns what they printed.</summary>

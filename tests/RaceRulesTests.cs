@@ -68,6 +68,12 @@ public class RaceRulesTests
 		Assert.Equal(lap + 1, truck.truckClassReference.lap);
 		Assert.Equal(laps + 1, game_manager_script.lapNum);
 		Assert.True(game_manager_script.lap1 > 0 && game_manager_script.lapTimer == 0);
+		// On a track of four checkpoints a lap takes all four; one passed again is let be.
+		game_manager_script.checkpoints = cp.Append(new GameObject("cp4").AddComponent<BoxCollider>()).ToArray();
+		foreach (int i in new[] { 1, 2, 1, 0 }) truck.OnTriggerEnter(game_manager_script.checkpoints[i]);
+		Assert.Equal(lap + 1, truck.truckClassReference.lap);
+		foreach (int i in new[] { 3, 1, 0 }) truck.OnTriggerEnter(game_manager_script.checkpoints[i]);
+		Assert.Equal(lap + 2, truck.truckClassReference.lap);
 	}
 
 	[Fact]
