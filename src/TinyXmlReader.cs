@@ -47,11 +47,12 @@ public class TinyXmlReader
         {
             isOpeningTag = true;
         }
-        // For opening tags, content is the trimmed text up to the next '<'. If there is no later
-        // '<', IndexOf returns -1 and Substring throws.
+        // For opening tags, content is the trimmed text up to the next '<', or up to the end when
+        // there is no later '<'.
         if(isOpeningTag)
         {
             int startIdx= xmlString.IndexOf("<", idx);
+            if (startIdx == - 1) startIdx = xmlString.Length;
             content =  (xmlString.Substring(idx+1, startIdx-idx-1));
             content= content.Trim();
         }

@@ -63,5 +63,9 @@ public class BootTests
 		Assert.Equal("three", xml.content);
 		Assert.True(xml.Read());
 		Assert.False(xml.Read());
+		var lone = new TinyXmlReader("<a/>");
+		Assert.True(lone.Read());
+		Assert.Equal(("a/", ""), (lone.tagName, lone.content));
+		Assert.False(lone.Read());
 	}
 }
