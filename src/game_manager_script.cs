@@ -109,10 +109,9 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             else scene_manager_script.queue.Push("gui_ingame 2");
             scene_manager_script.queue.Push("scene_"+ scene_manager_script.track);
             scene_manager_script.loadQueue();
-            // Waits a fixed 5 seconds before checking the load queue; the yielded bool itself does
-            // not make the coroutine wait.
+            // Waits a fixed 5 seconds, then until the load queue is empty.
             yield return new UnityEngine.WaitForSeconds(5f);
-            yield return (scene_manager_script.queue.length== 0);
+            while((scene_manager_script.queue.length!= 0))yield return null;
             yield return new UnityEngine.WaitForSeconds(0.5f);
             scene_manager_script.stopZik();
             setFade(1f);

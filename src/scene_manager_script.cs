@@ -221,6 +221,8 @@ public class scene_manager_script : MonoBehaviour {
 				itemToLoad = itemToLoad + 1;
 		}
 		if(itemToLoad > 0) {
+			// Update sums the progress of every level in the queue, loaded ones too.
+			itemToLoad = queue.length;
 			loadingFrame = true;
 			bytesLoaded = 0;
 		}
