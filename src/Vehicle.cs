@@ -513,7 +513,7 @@ public class Vehicle : MonoBehaviour
 		float smoothTime = 0.02f;
 		// Reset on every call, so SmoothDamp carries no steering velocity from one frame to the
 		// next.
-		float steerVelocity = 1.0f;
+		float steerVelocity = 0.0f;
 		moveTar1();
 		// Sums the two targets in local space. A summed x of 4 gives a steer target of 0.5.
 		Vector3 target = transform.InverseTransformPoint(tarjetteGO.transform.position) + transform.InverseTransformPoint(tarjette2GO.transform.position);
@@ -878,8 +878,7 @@ public class Vehicle : MonoBehaviour
 			int previousID = nearestID - 1;
 			if (previousID < 0)
 			{
-				// Stepping back from 0 lands on Length-2, not Length-1.
-				previousID = array3Length - 2;
+				previousID = array3Length - 1;
 			}
 			float previousDistance = Vector3.Distance(array3dp[previousID].position, carPosition);
 			if (previousDistance < currentDistance)

@@ -893,9 +893,9 @@ public class vehicleia : MonoBehaviour
         	{
         	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0,0,1)), out hit1,10,ray1))
 	        {	
-	        	// Random.Range with int arguments (-1, 1) returns only -1 or 0, so a hit dead
-	        	// ahead shifts the offset left or not at all.
-	        	offset += Mathf.RoundToInt(Random.Range(-1, 1))*step;
+	        	// Random.Range with int arguments (-1, 2) returns -1, 0 or 1, so a hit dead ahead
+	        	// shifts the offset either way or not at all.
+	        	offset += Mathf.RoundToInt(Random.Range(-1, 2))*step;
 	        }
 	        break;
 	        }
@@ -951,7 +951,7 @@ public class vehicleia : MonoBehaviour
         
         // Target speed falls as the far target moves to one side. Higher difficulty values slow
         // more in bends, and the result is clamped to 60..160 km/h.
-        float speedIA = Mathf.Clamp(Mathf.Abs(170-(angle*difficultyParametter)), 60, 160);
+        float speedIA = Mathf.Clamp(170-(angle*difficultyParametter), 60, 160);
         
         
         if(currentSpeed < speedIA)
@@ -996,8 +996,7 @@ public class vehicleia : MonoBehaviour
 		{
 		
 			int prevID = nearestID-1;
-			// Wrapping back goes to Length-2, not Length-1, which skips the final waypoint.
-			if (prevID < 0) prevID = array3Length-2;
+			if (prevID < 0) prevID = array3Length-1;
 			
 			Vector3 prev = array3dp[prevID].position;
 			float distPrev = Vector3.Distance(prev, pos);
