@@ -148,8 +148,8 @@ public class GUI_fin_functions_script : MonoBehaviour {
 		string[] temp = textt.Split("@"[0]);
 		if(temp.Length == 2){
 			string[] temp2 = temp[1].Split("."[0]);
-			if(temp2.Length == 2){
-				if(temp[0].Length >= 2 && temp2[0].Length >= 2 && temp2[1].Length >= 2)
+			if(temp2.Length >= 2){
+				if(temp[0].Length >= 2 && temp2[0].Length >= 2 && temp2[temp2.Length - 1].Length >= 2)
 					test = true;
 				else
 					test = false;

@@ -515,6 +515,7 @@ public class GUI_functions_script : MonoBehaviour
 	{
 		bool breaking = false;
 		msgLoading.Text = "Loading ...";
+		((Component)msgLoading).active = true;
 		if (!breaking)
 		{
 			WWW download = new WWW(scene_manager_script.scoreServer + "/apis/wapitruck.php?action=getranks");
