@@ -69,7 +69,9 @@ public static class Scenes
 		if (iphone) { logo.AddComponent<logo_serious_iphone_script>(); return; }
 		logo.AddComponent<GUITexture>();
 		logo.AddComponent<AudioSource>();
-		logo.AddComponent<logo_serious_script>();
+		// The film is on the score server's host: the setting points both at this machine.
+		var film = logo.AddComponent<logo_serious_script>();
+		film.url = film.url.Replace("http://203.0.113.7", scene_manager_script.scoreServer);
 	}
 
 	static void SceneManager()

@@ -12,7 +12,7 @@ public class logo_serious_script : UnityEngine.MonoBehaviour {
     /// </summary>
     public virtual System.Collections.IEnumerator Start() {
         {
-            UnityEngine.WWW www= new UnityEngine.WWW("http://www.examplestudio.example/files/Example-Client/web/sf.ogg");
+            UnityEngine.WWW www= new UnityEngine.WWW(this.url);
             this.movTexture = www.movie;
             UnityEngine.Debug.Log("download");
             // A download error stops the wait, and the movie is played anyway.

@@ -63,10 +63,11 @@ public class scroll_script : MonoBehaviour {
 		
 		if(Time.time >= next)
 		{
-		next = Time.time +delayer;
+		next += delayer;
 				
-		// Scaled by deltaTime, so scroll speed is per second regardless of frame rate.
-		float speed = (move/screenWidth)*Time.deltaTime;
+		// Scaled by the time a step stands for, so scroll speed is per second regardless of frame
+		// rate.
+		float speed = (move/screenWidth)*Mathf.Max(delayer, Time.deltaTime);
 		x_1 -= speed;
 		x_2 -= speed;
 		x_3 -= speed;

@@ -129,6 +129,7 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Abs(float v) => Math.Abs(v);
+		public static float Max(float a, float b) => Math.Max(a, b);
 		public static float Sin(float v) => (float)Math.Sin(v);
 		public static float Cos(float v) => (float)Math.Cos(v);
 		public static float Sign(float v) => v >= 0 ? 1 : -1;
