@@ -257,11 +257,11 @@ public class scene_manager_script : MonoBehaviour {
 	}
 
 	public static int scaleX( int percent){
-		return (int)(Screen.width * 0.01f * percent);
+		return Screen.width * percent / 100;
 	}
 
 	public static int scaleY( int percent){
-		return (int)(Screen.height * 0.01f * percent);
+		return Screen.height * percent / 100;
 	}
 
 	public static void restart(){

@@ -42,7 +42,7 @@ public class BootTests
 		Assert.Equal("Welcome", scene_manager_script.textID(0));
 		scene_manager_script.langue = SystemLanguage.French.ToString();
 		Assert.Equal("Crédits", scene_manager_script.textID(6));
-		Assert.Equal((158, 105), (scene_manager_script.scaleX(33), scene_manager_script.scaleY(33)));
+		Assert.Equal((158, 105, 48), (scene_manager_script.scaleX(33), scene_manager_script.scaleY(33), scene_manager_script.scaleX(10)));
 		scene_manager_script.gotoPage("GUI_fin 1");
 		Assert.Contains("LoadLevel GUI_fin 1", Play.Do("wait 0.02"));
 		preload_script.hide();
