@@ -58,8 +58,7 @@ public class ResultsTests
 		Assert.Contains("list2 | 1 | Cy | 1'01''500\n  list2 | 2 | Bob | 1'15''432\n", shown);
 		Assert.Equal((0.5f, 0f), (Play.Get<UIScrollList>("list1").scrollPosition, Play.Get<UIScrollList>("list2").scrollPosition));
 		scene_manager_script.scoreServer = "http://127.0.0.1:9";
-		scene_manager_script.gotoPage("GUI_menu 2");
-		Assert.Contains("msgLoading: Loading fail.", Play.Do("wait 0.1", "press togClass", "wait 0.1", "show"));
+		Assert.Contains("msgLoading: Loading fail.", Play.Do("press togClass", "press togClass", "wait 0.1", "show"));
 	}
 
 	[Fact]
