@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityScript.Lang;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 public class GUI_fin_functions_script : MonoBehaviour {
@@ -116,7 +115,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 			// give total points
 			for(int j = 0; j < game_manager_script.truckArray.Length; j++){
 				truck = game_manager_script.truckArray[j];
-				int temp = RuntimeServices.UnboxInt32(scene_manager_script.playersPts[j]);
+				int temp = (int)scene_manager_script.playersPts[j];
 				truck.totalPoints = truck.totalPoints + temp;
 				scene_manager_script.playersPts[j] = truck.totalPoints;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -180,7 +179,7 @@ public class GUI_functions_script : MonoBehaviour
 			}
 			menuName.SetActiveRecursively(false);
 			scene_manager_script.player_name = PlayerPrefs.GetString("Player Name");
-			msg.Text = RuntimeServices.op_Addition("Welcome - ", scene_manager_script.player_name);
+			msg.Text = "Welcome - " + scene_manager_script.player_name;
 		}
 		else
 		{
@@ -244,7 +243,7 @@ public class GUI_functions_script : MonoBehaviour
 		if (toggleClassement)
 		{
 			SPT_truck.active = false;
-			StartCoroutine_Auto(updateClassement());
+			StartCoroutine(updateClassement());
 		}
 		else
 		{
@@ -718,7 +717,7 @@ public class GUI_functions_script : MonoBehaviour
 			gameObject.SetActiveRecursively(false);
 		}
 		menuName.SetActiveRecursively(false);
-		msg.Text = RuntimeServices.op_Addition("Welcome - ", scene_manager_script.player_name);
+		msg.Text = "Welcome - " + scene_manager_script.player_name;
 	}
 
 	public virtual void validName()

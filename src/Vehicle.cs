@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -435,7 +434,7 @@ public class Vehicle : MonoBehaviour
 
 	public virtual Wheel SetupWheel(Transform wheelTransform, bool isFrontWheel)
 	{
-		GameObject wheelObject = new GameObject(RuntimeServices.op_Addition(wheelTransform.name, " Collider"));
+		GameObject wheelObject = new GameObject(wheelTransform.name + " Collider");
 		wheelObject.layer = 11;
 		wheelObject.transform.position = wheelTransform.position;
 		wheelObject.transform.parent = transform;
@@ -467,7 +466,7 @@ public class Vehicle : MonoBehaviour
 			wheel.steerWheel = true;
 			// The graphic is reparented under a steer column. Steering turns the column on y while
 			// the wheel itself spins on x.
-			wheelObject = new GameObject(RuntimeServices.op_Addition(wheelTransform.name, " Steer Column"));
+			wheelObject = new GameObject(wheelTransform.name + " Steer Column");
 			wheelObject.transform.position = wheelTransform.position;
 			wheelObject.transform.rotation = wheelTransform.rotation;
 			wheelObject.transform.parent = transform;

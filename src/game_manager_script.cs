@@ -117,7 +117,7 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             setFade(1f);
             scene_manager_script.loadingOff();
             previewPoint[] previewPointsArray5= trackPreview.previewPointsArray;
-            if(((UnityScript.Lang.Extensions.get_length(previewPointsArray5)> 0 )))
+            if(((previewPointsArray5.Length> 0 )))
             {
                 int i= 0;
                 previewPoint[] previewPointsArray6= previewPointsArray5;
@@ -286,7 +286,7 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             ++k;
         }
         // The player truck is always placed last, so it takes the final slot.
-        playerTruckClass = truckArray[(UnityScript.Lang.Extensions.get_length(truckArray)- 1)];
+        playerTruckClass = truckArray[(truckArray.Length- 1)];
     }
     /// <summary>
     /// timeScale 0 freezes gameplay; each sound that was playing is stored so pauseOff resumes only
@@ -334,12 +334,12 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             // Ranking is skipped for the whole frame if any truck is on the first or last
             // waypoint, where the lap counter and waypoint index can disagree around the finish
             // line.
-            if((((truck.curvePoint== 0 )) || (((truck.curvePoint== (UnityScript.Lang.Extensions.get_length(waypoints)- 1 ))))))ok = true;
+            if((((truck.curvePoint== 0 )) || (((truck.curvePoint== (waypoints.Length- 1 ))))))ok = true;
         }
         if((!ok))
         {
             UnityScript.Lang.Array tempTruck= new UnityScript.Lang.Array(truckArray);
-            for(int i= 0;(i< UnityScript.Lang.Extensions.get_length(truckArray));++i){
+            for(int i= 0;(i< truckArray.Length);++i){
                 // Starting at lap -1 means the first truck looked at always wins the first
                 // comparison.
                 int lap= (- 1);

@@ -1,5 +1,5 @@
-// Stand-in for the UnityScript and Boo runtime helpers (UnityScript.Lang.dll, Boo.Lang.dll) that
-// scripts compiled from UnityScript call.
+// Stand-in for the UnityScript runtime helpers (UnityScript.Lang.dll) that scripts compiled from
+// UnityScript call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,25 +30,11 @@ namespace UnityScript.Lang
 		public IEnumerator GetEnumerator() => items.ToList().GetEnumerator();
 	}
 
-	public static class Extensions
-	{
-		public static int get_length(System.Array a) => a.Length;
-	}
-
 	public static class UnityRuntimeServices
 	{
 		public static IEnumerator GetEnumerator(object o) => ((IEnumerable)o).GetEnumerator();
 
 		/// <summary>Writes a changed value type back into the collection; the game's loops change none.</summary>
 		public static void Update(IEnumerator e, object value) { }
-	}
-}
-
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
-		public static string op_Addition(string a, string b) => a + b;
-		public static int UnboxInt32(object o) => Convert.ToInt32(o);
 	}
 }
