@@ -71,7 +71,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 		if(menuChampionnat.active == true){
 			truckClass truck = null;
 			for(int i = 0; i < game_manager_script.truckArray.Length; i++){
-				truck = (truckClass)game_manager_script.truckArray[i];
+				truck = game_manager_script.truckArray[i];
 				int temp = truck.points;
 				truck.totalPoints = truck.totalPoints - temp;
 				scene_manager_script.playersPts[i] = truck.totalPoints;

@@ -290,9 +290,9 @@ public class GUI_functions_script : MonoBehaviour
 			resetRace();
 			scene_manager_script.gameMode = 0;
 		}
-		((UIRadioBtn)raceTab1).Value = false;
-		((UIRadioBtn)raceTab2).Value = false;
-		((UIRadioBtn)raceTab3).Value = false;
+		raceTab1.Value = false;
+		raceTab2.Value = false;
+		raceTab3.Value = false;
 		toggleTrack3 = false;
 		toggleTrack2 = false;
 		toggleTrack1 = false;
@@ -317,9 +317,9 @@ public class GUI_functions_script : MonoBehaviour
 			resetRace();
 			scene_manager_script.gameMode = 0;
 		}
-		((UIRadioBtn)raceTab1).Value = false;
-		((UIRadioBtn)raceTab2).Value = false;
-		((UIRadioBtn)raceTab3).Value = false;
+		raceTab1.Value = false;
+		raceTab2.Value = false;
+		raceTab3.Value = false;
 		toggleTrack3 = false;
 		toggleTrack2 = false;
 		toggleTrack1 = false;
@@ -347,9 +347,9 @@ public class GUI_functions_script : MonoBehaviour
 			resetRace();
 			scene_manager_script.gameMode = 0;
 		}
-		((UIRadioBtn)raceTab1).Value = false;
-		((UIRadioBtn)raceTab2).Value = false;
-		((UIRadioBtn)raceTab3).Value = false;
+		raceTab1.Value = false;
+		raceTab2.Value = false;
+		raceTab3.Value = false;
 		toggleTrack3 = false;
 		toggleTrack2 = false;
 		toggleTrack1 = false;
@@ -375,13 +375,13 @@ public class GUI_functions_script : MonoBehaviour
 		else
 		{
 			resetRace();
-			((UIRadioBtn)raceTab1).Value = false;
+			raceTab1.Value = false;
 			trackSelection.SetActiveRecursively(true);
 			trackPage.SetActiveRecursively(true);
 			scene_manager_script.track = 0;
 		}
-		((UIRadioBtn)truckTab1).Value = false;
-		((UIRadioBtn)truckTab2).Value = false;
+		truckTab1.Value = false;
+		truckTab2.Value = false;
 	}
 
 	public virtual void trackSel2()
@@ -398,13 +398,13 @@ public class GUI_functions_script : MonoBehaviour
 		else
 		{
 			resetRace();
-			((UIRadioBtn)raceTab2).Value = false;
+			raceTab2.Value = false;
 			trackSelection.SetActiveRecursively(true);
 			trackPage.SetActiveRecursively(true);
 			scene_manager_script.track = 0;
 		}
-		((UIRadioBtn)truckTab1).Value = false;
-		((UIRadioBtn)truckTab2).Value = false;
+		truckTab1.Value = false;
+		truckTab2.Value = false;
 	}
 
 	public virtual void trackSel3()
@@ -421,13 +421,13 @@ public class GUI_functions_script : MonoBehaviour
 		else
 		{
 			resetRace();
-			((UIRadioBtn)raceTab3).Value = false;
+			raceTab3.Value = false;
 			trackSelection.SetActiveRecursively(true);
 			trackPage.SetActiveRecursively(true);
 			scene_manager_script.track = 0;
 		}
-		((UIRadioBtn)truckTab1).Value = false;
-		((UIRadioBtn)truckTab2).Value = false;
+		truckTab1.Value = false;
+		truckTab2.Value = false;
 	}
 
 	/// <summary>
@@ -440,8 +440,8 @@ public class GUI_functions_script : MonoBehaviour
 		resetRace();
 		truckSelection.SetActiveRecursively(true);
 		truckPage.SetActiveRecursively(true);
-		((UIRadioBtn)truckTab1).Value = false;
-		((UIRadioBtn)truckTab2).Value = false;
+		truckTab1.Value = false;
+		truckTab2.Value = false;
 	}
 
 	public virtual void diffSel2()
@@ -450,8 +450,8 @@ public class GUI_functions_script : MonoBehaviour
 		resetRace();
 		truckSelection.SetActiveRecursively(true);
 		truckPage.SetActiveRecursively(true);
-		((UIRadioBtn)truckTab1).Value = false;
-		((UIRadioBtn)truckTab2).Value = false;
+		truckTab1.Value = false;
+		truckTab2.Value = false;
 	}
 
 	public virtual void diffSel3()
@@ -460,8 +460,8 @@ public class GUI_functions_script : MonoBehaviour
 		resetRace();
 		truckSelection.SetActiveRecursively(true);
 		truckPage.SetActiveRecursively(true);
-		((UIRadioBtn)truckTab1).Value = false;
-		((UIRadioBtn)truckTab2).Value = false;
+		truckTab1.Value = false;
+		truckTab2.Value = false;
 	}
 
 	/// <summary>
@@ -514,7 +514,7 @@ public class GUI_functions_script : MonoBehaviour
 	{
 		bool breaking = false;
 		msgLoading.Text = "Loading ...";
-		((Component)msgLoading).active = true;
+		msgLoading.active = true;
 		if (!breaking)
 		{
 			WWW download = new WWW(scene_manager_script.scoreServer + "/apis/wapitruck.php?action=getranks");
@@ -527,7 +527,7 @@ public class GUI_functions_script : MonoBehaviour
 			}
 			else
 			{
-				((Component)msgLoading).active = false;
+				msgLoading.active = false;
 				result = download.text;
 				// Waits one frame before the UI is rebuilt.
 				yield return null;
@@ -645,14 +645,14 @@ public class GUI_functions_script : MonoBehaviour
 		panelVide1.SetActiveRecursively(false);
 		panelVide2.SetActiveRecursively(false);
 		panelVide3.SetActiveRecursively(false);
-		((UIRadioBtn)tab1).Value = false;
-		((UIRadioBtn)tab2).Value = false;
-		((UIRadioBtn)tab3).Value = false;
-		((UIRadioBtn)raceTab1).Value = false;
-		((UIRadioBtn)raceTab2).Value = false;
-		((UIRadioBtn)raceTab3).Value = false;
-		((UIRadioBtn)truckTab1).Value = false;
-		((UIRadioBtn)truckTab2).Value = false;
+		tab1.Value = false;
+		tab2.Value = false;
+		tab3.Value = false;
+		raceTab1.Value = false;
+		raceTab2.Value = false;
+		raceTab3.Value = false;
+		truckTab1.Value = false;
+		truckTab2.Value = false;
 	}
 
 	public virtual void resetRace()

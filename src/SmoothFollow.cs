@@ -43,18 +43,18 @@ public class SmoothFollow : MonoBehaviour
 		}
 		float wantedRotationAngle = target.eulerAngles.y;
 		float wantedHeight = target.position.y + height;
-		float currentRotationAngle = ((Component)this).transform.eulerAngles.y;
-		float currentHeight = ((Component)this).transform.position.y;
+		float currentRotationAngle = transform.eulerAngles.y;
+		float currentHeight = transform.position.y;
 		currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, rotationDamping * Time.deltaTime);
 		currentHeight = Mathf.Lerp(currentHeight, wantedHeight, heightDamping * Time.deltaTime);
 		Quaternion currentRotation = Quaternion.Euler(0f, currentRotationAngle, 0f);
-		((Component)this).transform.position = target.position;
-		((Component)this).transform.position -= currentRotation * Vector3.forward * distance;
-		Vector3 position = ((Component)this).transform.position;
+		transform.position = target.position;
+		transform.position -= currentRotation * Vector3.forward * distance;
+		Vector3 position = transform.position;
 		position.y = currentHeight;
-		((Component)this).transform.position = position;
-		((Component)this).transform.LookAt(target.position + ypos);
-		((Component)this).transform.Rotate(0f, 0f, -InputManagerIphone.camSteer * 10f);
-		((Component)((Component)this).transform).camera.fieldOfView = Mathf.Lerp(53, 70, target.InverseTransformDirection(((Component)target).rigidbody.velocity).z / 25f);
+		transform.position = position;
+		transform.LookAt(target.position + ypos);
+		transform.Rotate(0f, 0f, -InputManagerIphone.camSteer * 10f);
+		transform.camera.fieldOfView = Mathf.Lerp(53, 70, target.InverseTransformDirection(target.rigidbody.velocity).z / 25f);
 	}
 }

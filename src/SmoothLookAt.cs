@@ -25,16 +25,16 @@ public class SmoothLookAt : MonoBehaviour
 	/// </summary>
 	public virtual void LateUpdate()
 	{
-		if ((bool)target)
+		if (target)
 		{
 			if (smooth)
 			{
-				Quaternion quaternion = Quaternion.LookRotation(target.position + ypos - ((Component)this).transform.position);
-				((Component)this).transform.rotation = Quaternion.Slerp(((Component)this).transform.rotation, quaternion, Time.deltaTime * damping);
+				Quaternion quaternion = Quaternion.LookRotation(target.position + ypos - transform.position);
+				transform.rotation = Quaternion.Slerp(transform.rotation, quaternion, Time.deltaTime * damping);
 			}
 			else
 			{
-				((Component)this).transform.LookAt(target.position + ypos);
+				transform.LookAt(target.position + ypos);
 			}
 		}
 	}
@@ -42,9 +42,9 @@ public class SmoothLookAt : MonoBehaviour
 	public virtual void Start()
 	{
 		// Freezing rotation keeps physics from fighting the rotation this script sets.
-		if ((bool)((Component)this).rigidbody)
+		if (rigidbody)
 		{
-			((Component)this).rigidbody.freezeRotation = true;
+			rigidbody.freezeRotation = true;
 		}
 	}
 }
