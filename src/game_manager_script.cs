@@ -16,7 +16,7 @@ public class truckClass {
     public int totalPoints;
     public truckClass () {
         Name= "noName";
-        curvePointDist= - 1;
+        curvePointDist= -1;
         bestLap= 1000000;
     }
 }
@@ -82,7 +82,7 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
         lapNum= 0;
         // Mode 1 is a solo race with only the player, so the player is always in position 1 and no
         // ranks are computed.
-        if(((scene_manager_script.gameMode== 1 )))
+        if(scene_manager_script.gameMode== 1)
         {
             withOpposant= false;
             playerMax= 1;
@@ -94,7 +94,7 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             playerMax= 6;
             pos= 0;
         }
-        if(((scene_manager_script.gameMode== 3 )))
+        if(scene_manager_script.gameMode== 3)
         {
             // A championship track of 0 is moved to 1 so the scene name built from it uses track
             // 1.
@@ -111,28 +111,25 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             scene_manager_script.loadQueue();
             // Waits a fixed 5 seconds, then until the load queue is empty.
             yield return new UnityEngine.WaitForSeconds(5f);
-            while((scene_manager_script.queue.length!= 0))yield return null;
+            while(scene_manager_script.queue.length!= 0)yield return null;
             yield return new UnityEngine.WaitForSeconds(0.5f);
             scene_manager_script.stopZik();
             setFade(1f);
             scene_manager_script.loadingOff();
-            previewPoint[] previewPointsArray5= trackPreview.previewPointsArray;
-            if(((previewPointsArray5.Length> 0 )))
+            previewPoint[] previewPoints= trackPreview.previewPointsArray;
+            if(previewPoints.Length> 0)
             {
-                int i= 0;
-                previewPoint[] previewPointsArray6= previewPointsArray5;
-                int len= previewPointsArray6.Length;
-                for(;(i< len);++i){
-                    previewPoint p= previewPointsArray6[i];
+                for(int i= 0;i< previewPoints.Length;++i){
+                    previewPoint p= previewPoints[i];
                     // A touch or key sets endPreview, which skips the rest of the preview points
                     // as well as the current one.
                     if(this.endPreview)break;
                     this.mainCamera.transform.position = p.startPos.transform.position;
                     float proc= 0;
                     float startTime= UnityEngine.Time.time;
-                    float endTime= (startTime+ p.processTime);
+                    float endTime= startTime+ p.processTime;
                     StartCoroutine(fadeOut());
-                    while((UnityEngine.Time.time< endTime)){
+                    while(UnityEngine.Time.time< endTime){
                         if(this.endPreview)break;
                         if(UnityEngine.Input.touchCount> 0 || UnityEngine.Input.anyKey)
                         {
@@ -141,18 +138,18 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
                         }
                         // proc goes from 0 to 1 over processTime, moving the camera from startPos
                         // to endPos.
-                        proc = ((UnityEngine.Time.time- startTime)/ p.processTime);
+                        proc = (UnityEngine.Time.time- startTime)/ p.processTime;
                         this.mainCamera.transform.position = UnityEngine.Vector3.Lerp(p.startPos.transform.position, p.endPos.transform.position, proc);
                         this.mainCamera.transform.LookAt(p.targetPoint.transform);
                         yield return null;
                     }
                 }
             }
-            soundStart1.volume= (scene_manager_script.volumeFx* scene_manager_script.volumeGeneral);
-            soundStart2.volume= (scene_manager_script.volumeFx* scene_manager_script.volumeGeneral);
+            soundStart1.volume= scene_manager_script.volumeFx* scene_manager_script.volumeGeneral;
+            soundStart2.volume= scene_manager_script.volumeFx* scene_manager_script.volumeGeneral;
             // The screen fades to opaque before the trucks are spawned, so the spawning happens
             // behind the fade.
-            yield return (StartCoroutine(fadeIn()));
+            yield return StartCoroutine(fadeIn());
             initTrucks();
             setTextureBias();
             // Audio sources are captured here, after spawning, so pauseOn also covers the sounds
@@ -160,19 +157,17 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             soundsArray= UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.AudioSource)) as UnityEngine.AudioSource[];
             initCamera();
             UnityEngine.GameObject guiInputs= UnityEngine.GameObject.Find("GUI_inputs");
-            gui_script gp_script= guiInputs.GetComponent<gui_script>();
-            gp_script.hideCache();
+            guiInputs.GetComponent<gui_script>().hideCache();
             this.loaded = true;
             // The countdown runs alongside the rest of Start; it begins 3 seconds before
             // initRaceDelay ends so the last beeps line up with raceInit becoming false.
             StartCoroutine(startSounds());
             gui_script.camExt = true;
-            yield return (StartCoroutine(fadeOut()));
+            yield return StartCoroutine(fadeOut());
             scene_manager_script.playZik2();
             UnityEngine.GameObject.FindWithTag("guiCam").GetComponent<UnityEngine.Camera>().enabled = true;
             yield return new UnityEngine.WaitForSeconds(initRaceDelay);
             game_manager_script.raceInit = false;
-            yield break;
         }
     }
     public virtual void OnApplicationPause() {
@@ -181,7 +176,7 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
     public virtual void Update() {
         // Acts only when pause_bool has changed since the last frame, so other scripts can simply
         // flip pause_bool.
-        if(((! pause_bool== pauseTemp )))
+        if(! pause_bool== pauseTemp)
         {
             if(pause_bool)pauseOn();
             else pauseOff();
@@ -189,18 +184,17 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
         }
         // The race is over once lapNum reaches lapMax + 1; solo mode never takes this path. The
         // end screen and the results are started once.
-        if(lapNum.Equals((lapMax+ 1)) && ((scene_manager_script.gameMode!= 1 )) && !ended)
+        if(lapNum== lapMax+ 1 && scene_manager_script.gameMode!= 1 && !ended)
         {
             ended = true;
-            UnityEngine.GameObject guiInputs2= null;
-            guiInputs2 = UnityEngine.GameObject.Find("GUI_inputs");
-            guiInputs2.GetComponent<gui_script>().startEnd();
+            UnityEngine.GameObject guiInputs= UnityEngine.GameObject.Find("GUI_inputs");
+            guiInputs.GetComponent<gui_script>().startEnd();
             if(scene_manager_script.plateforme== 0)Invoke("gotoMenuFin1", 8f);
             else Invoke("gotoMenuFin2", 8f);
         }
         // A timer start of 0 means the timer has not started yet.
-        if(((initTime!= 0 )))timer = (UnityEngine.Time.time- initTime);
-        if(((initLapTime!= 0 )))lapTimer = (UnityEngine.Time.time- initLapTime);
+        if(initTime!= 0)timer = UnityEngine.Time.time- initTime;
+        if(initLapTime!= 0)lapTimer = UnityEngine.Time.time- initLapTime;
     }
     public virtual void LateUpdate() {
         if(this.loaded && this.withOpposant)computeRanks();
@@ -220,7 +214,6 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
         panelM.MoveForward();
         yield return new UnityEngine.WaitForSeconds(1f);
         panelM.MoveForward();
-        yield break;
     }
     public virtual void startTimer() {
         initTime = UnityEngine.Time.time;
@@ -243,37 +236,37 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
     public virtual void initTrucks() {
         if(scene_manager_script.gameMode== 1)opposantNumber= 0;
         else opposantNumber = 5;
-        UnityEngine.Transform trucksArray2= UnityEngine.GameObject.FindWithTag("startPosition").GetComponent<UnityEngine.Transform>();
-        int k= (1);
-        System.Collections.IEnumerator itr9= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(trucksArray2);
-        while(itr9.MoveNext()){
-            UnityEngine.Transform tempStart= itr9.Current as UnityEngine.Transform;
+        UnityEngine.Transform startPositions= UnityEngine.GameObject.FindWithTag("startPosition").GetComponent<UnityEngine.Transform>();
+        int k= 1;
+        System.Collections.IEnumerator enumerator= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(startPositions);
+        while(enumerator.MoveNext()){
+            UnityEngine.Transform tempStart= enumerator.Current as UnityEngine.Transform;
             truckClass TruckClass= new truckClass();
-            truckArray[(k- 1)]= TruckClass;
+            truckArray[k- 1]= TruckClass;
             // The first opposantNumber start positions get AI trucks, and the next one gets the
             // player, after which the loop stops.
-            if((k<= opposantNumber))
+            if(k<= opposantNumber)
             {
-                UnityEngine.GameObject tempIa= UnityEngine.Object.Instantiate(this.iaTruck, (tempStart.position+ new UnityEngine.Vector3(0f, 0.5f, 0f)), tempStart.rotation) as UnityEngine.GameObject;
-                UnityScript.Lang.UnityRuntimeServices.Update(itr9, tempStart);
+                UnityEngine.GameObject tempIa= UnityEngine.Object.Instantiate(this.iaTruck, tempStart.position+ new UnityEngine.Vector3(0f, 0.5f, 0f), tempStart.rotation) as UnityEngine.GameObject;
+                UnityScript.Lang.UnityRuntimeServices.Update(enumerator, tempStart);
                 int difficultyLevel= scene_manager_script.diff;
                 // Difficulty setting 1 always gives AI level 3; setting 2 mixes levels 2 and 3,
                 // and setting 3 mixes levels 1 and 2.
-                if((difficultyLevel== 1))tempIa.GetComponent<vehicleia>().difficulty = 3;
-                else if((difficultyLevel== 2))tempIa.GetComponent<vehicleia>().difficulty = UnityEngine.Mathf.RoundToInt(UnityEngine.Random.Range(2f, 3.1f));
-                else if((difficultyLevel== 3))tempIa.GetComponent<vehicleia>().difficulty = UnityEngine.Mathf.RoundToInt(UnityEngine.Random.Range(1f, 2.1f));
+                if(difficultyLevel== 1)tempIa.GetComponent<vehicleia>().difficulty = 3;
+                else if(difficultyLevel== 2)tempIa.GetComponent<vehicleia>().difficulty = UnityEngine.Mathf.RoundToInt(UnityEngine.Random.Range(2f, 3.1f));
+                else if(difficultyLevel== 3)tempIa.GetComponent<vehicleia>().difficulty = UnityEngine.Mathf.RoundToInt(UnityEngine.Random.Range(1f, 2.1f));
                 tempIa.GetComponent<vehicleia>().truckClassReference = TruckClass;
                 TruckClass.truck= tempIa;
-                TruckClass.Name= opposants[(k- 1)].Name;
+                TruckClass.Name= opposants[k- 1].Name;
                 // opposants must have at least opposantNumber entries, indexed the same way as the
                 // start positions.
-                tempIa.transform.Find("body/truck_body").renderer.material = opposants[(k- 1)].colori;
-                tempIa.transform.Find("body/truck_lp").renderer.material = opposants[(k- 1)].colori;
+                tempIa.transform.Find("body/truck_body").renderer.material = opposants[k- 1].colori;
+                tempIa.transform.Find("body/truck_lp").renderer.material = opposants[k- 1].colori;
             }
             else
             {
-                UnityEngine.GameObject player= UnityEngine.Object.Instantiate(this.playerTruck, (tempStart.position+ new UnityEngine.Vector3(0f, 0.5f, 0f)), tempStart.rotation) as UnityEngine.GameObject;
-                UnityScript.Lang.UnityRuntimeServices.Update(itr9, tempStart);
+                UnityEngine.GameObject player= UnityEngine.Object.Instantiate(this.playerTruck, tempStart.position+ new UnityEngine.Vector3(0f, 0.5f, 0f), tempStart.rotation) as UnityEngine.GameObject;
+                UnityScript.Lang.UnityRuntimeServices.Update(enumerator, tempStart);
                 player.GetComponent<Vehicle>().truckClassReference = TruckClass;
                 if(scene_manager_script.truck== 2)player_color = mat2;
                 else player_color = mat1;
@@ -286,7 +279,7 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             ++k;
         }
         // The player truck is always placed last, so it takes the final slot.
-        playerTruckClass = truckArray[(truckArray.Length- 1)];
+        playerTruckClass = truckArray[truckArray.Length- 1];
     }
     /// <summary>
     /// timeScale 0 freezes gameplay; each sound that was playing is stored so pauseOff resumes only
@@ -295,11 +288,8 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
     public virtual void pauseOn() {
         pause_bool = true;
         UnityEngine.Time.timeScale = 0f;
-        int s= 0;
-        UnityEngine.AudioSource[] soundsArray2= this.soundsArray;
-        int len= soundsArray2.Length;
-        for(;(s< len);++s){
-            UnityEngine.AudioSource as_S= soundsArray2[s];
+        for(int s= 0;s< soundsArray.Length;++s){
+            UnityEngine.AudioSource as_S= soundsArray[s];
             if(as_S.isPlaying){
                 as_S.Pause();
                 activeSoundsArray.Add(as_S);
@@ -308,11 +298,11 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
     }
     public virtual void pauseOff() {
         pause_bool = false;
-        System.Collections.IEnumerator itr10= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(activeSoundsArray);
-        while(itr10.MoveNext()){
-            UnityEngine.AudioSource sound= itr10.Current as UnityEngine.AudioSource;
+        System.Collections.IEnumerator enumerator= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(activeSoundsArray);
+        while(enumerator.MoveNext()){
+            UnityEngine.AudioSource sound= enumerator.Current as UnityEngine.AudioSource;
             sound.Play();
-            UnityScript.Lang.UnityRuntimeServices.Update(itr10, sound);
+            UnityScript.Lang.UnityRuntimeServices.Update(enumerator, sound);
         }
         activeSoundsArray.Clear();
         // Time is restored after the sounds restart.
@@ -328,69 +318,69 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
     /// </summary>
     public virtual void computeRanks() {
         bool ok= false;
-        System.Collections.IEnumerator itr11= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(truckArray);
-        while(itr11.MoveNext()){
-            truckClass truck= itr11.Current as truckClass;
+        System.Collections.IEnumerator enumerator= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(truckArray);
+        while(enumerator.MoveNext()){
+            truckClass truck= enumerator.Current as truckClass;
             // Ranking is skipped for the whole frame if any truck is on the first or last
             // waypoint, where the lap counter and waypoint index can disagree around the finish
             // line.
-            if((((truck.curvePoint== 0 )) || (((truck.curvePoint== (waypoints.Length- 1 ))))))ok = true;
+            if(truck.curvePoint== 0 || truck.curvePoint== waypoints.Length- 1)ok = true;
         }
-        if((!ok))
+        if(!ok)
         {
             UnityScript.Lang.Array tempTruck= new UnityScript.Lang.Array(truckArray);
-            for(int i= 0;(i< truckArray.Length);++i){
+            for(int i= 0;i< truckArray.Length;++i){
                 // Starting at lap -1 means the first truck looked at always wins the first
                 // comparison.
-                int lap= (- 1);
-                int curvePoint= (- 1);
+                int lap= -1;
+                int curvePoint= -1;
                 float curvePointDist= 1000f;
-                int indice= (- 1);
-                truckClass truck2= null;
-                for(int j= 0;(j< tempTruck.length);++j){
-                    truck2 = (tempTruck[j] as truckClass);
-                    if((truck2.lap== lap))
+                int indice= -1;
+                truckClass truck= null;
+                for(int j= 0;j< tempTruck.length;++j){
+                    truck = tempTruck[j] as truckClass;
+                    if(truck.lap== lap)
                     {
-                        lap = truck2.lap;
-                        if((truck2.curvePoint> curvePoint))
+                        lap = truck.lap;
+                        if(truck.curvePoint> curvePoint)
                         {
-                            curvePoint = truck2.curvePoint;
-                            curvePointDist = truck2.curvePointDist;
+                            curvePoint = truck.curvePoint;
+                            curvePointDist = truck.curvePointDist;
                             indice = j;
                         }
-                        else if((truck2.curvePoint== curvePoint) && ((truck2.curvePointDist- curvePointDist)< 0f))
+                        else if(truck.curvePoint== curvePoint && truck.curvePointDist- curvePointDist< 0f)
                         {
-                            curvePointDist = truck2.curvePointDist;
+                            curvePointDist = truck.curvePointDist;
                             indice = j;
                         }
                     }
-                    else if((truck2.lap> lap))
+                    else if(truck.lap> lap)
                     {
-                        curvePoint = truck2.curvePoint;
-                        curvePointDist = truck2.curvePointDist;
+                        curvePoint = truck.curvePoint;
+                        curvePointDist = truck.curvePointDist;
                         indice = j;
-                        lap = truck2.lap;
+                        lap = truck.lap;
                     }
                 }
-                truckClass t= (tempTruck[indice] as truckClass);
-                t.rank = (i+ 1);
+                truckClass t= tempTruck[indice] as truckClass;
+                t.rank = i+ 1;
                 tempTruck.RemoveAt(indice);
             }
             pos = playerTruckClass.rank;
         }
     }
     public virtual void gotoMenuFin1() {
-        System.Collections.IEnumerator itr12= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(truckArray);
-        while(itr12.MoveNext()){
-            truckClass truck= itr12.Current as truckClass;
+        System.Collections.IEnumerator enumerator= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(truckArray);
+        while(enumerator.MoveNext()){
+            truckClass truck= enumerator.Current as truckClass;
             scene_manager_script.truckTab.Push(truck);
         }
         UnityEngine.Application.LoadLevel("GUI_fin 1");
     }
     public virtual void gotoMenuFin2() {
-        System.Collections.IEnumerator itr13= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(truckArray);
-        while(itr13.MoveNext()){
-            truckClass truck= itr13.Current as truckClass;
+        System.Collections.IEnumerator enumerator= UnityScript.Lang.UnityRuntimeServices.GetEnumerator(truckArray);
+        while(enumerator.MoveNext()){
+            truckClass truck= enumerator.Current as truckClass;
             scene_manager_script.truckTab.Push(truck);
         }
         UnityEngine.Application.LoadLevel("GUI_fin 2");
@@ -399,52 +389,46 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
         fadePannel_S.color = new UnityEngine.Color(fadePannel_S.color.r, fadePannel_S.color.g, fadePannel_S.color.b, 0f);
         fadePannel_S.GetComponent<UnityEngine.GUITexture>().active = true;
         float t= 0;
-        while((t< 1)){
+        while(t< 1){
             // t advances by twice deltaTime, so the fade lasts about half a second; it stops while
             // timeScale is 0.
-            t += ((UnityEngine.Time.deltaTime* 2f));
+            t += UnityEngine.Time.deltaTime* 2f;
             float interValue= UnityEngine.Mathf.Lerp(0f, 1f, t);
             float value= UnityEngine.Mathf.Lerp(0f, 1f, interValue);
             fadePannel_S.color = new UnityEngine.Color(fadePannel_S.color.r, fadePannel_S.color.g, fadePannel_S.color.b, value);
             yield return null;
         }
         fadePannel_S.GetComponent<UnityEngine.GUITexture>().active = true;
-        yield break;
     }
     public virtual System.Collections.IEnumerator fadeOut() {
         fadePannel_S.color = new UnityEngine.Color(fadePannel_S.color.r, fadePannel_S.color.g, fadePannel_S.color.b, 1f);
         fadePannel_S.GetComponent<UnityEngine.GUITexture>().active = true;
         float t= 0;
-        while((t< 1)){
-            t += ((UnityEngine.Time.deltaTime* 2f));
-            float interValue2= UnityEngine.Mathf.Lerp(0f, 1f, t);
-            float value= UnityEngine.Mathf.Lerp(1f, 0f, interValue2);
+        while(t< 1){
+            t += UnityEngine.Time.deltaTime* 2f;
+            float interValue= UnityEngine.Mathf.Lerp(0f, 1f, t);
+            float value= UnityEngine.Mathf.Lerp(1f, 0f, interValue);
             fadePannel_S.color = new UnityEngine.Color(fadePannel_S.color.r, fadePannel_S.color.g, fadePannel_S.color.b, value);
             yield return null;
         }
         fadePannel_S.GetComponent<UnityEngine.GUITexture>().active = false;
-        yield break;
     }
     public virtual void setFade(float v) {
-        float valeur= v;
-        fadePannel_S.color = new UnityEngine.Color(fadePannel_S.color.r, fadePannel_S.color.g, fadePannel_S.color.b, valeur);
+        fadePannel_S.color = new UnityEngine.Color(fadePannel_S.color.r, fadePannel_S.color.g, fadePannel_S.color.b, v);
     }
     public virtual void setTextureBias() {
         textureArray = UnityEngine.Resources.FindObjectsOfTypeAll(typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D[];
-        int i= 0;
-        UnityEngine.Texture2D[] textureArray2= this.textureArray;
-        int len= textureArray2.Length;
-        for(;(i< len);++i){
-            UnityEngine.Texture2D texture= textureArray2[i];
+        for(int i= 0;i< textureArray.Length;++i){
+            UnityEngine.Texture2D texture= textureArray[i];
             // A negative mip bias makes the renderer pick sharper mip levels; the player's texture
             // gets an even stronger bias.
-            texture.mipMapBias = (- 0.5f);
+            texture.mipMapBias = -0.5f;
         }
-        this.playerTexture.mipMapBias = (- 1);
+        this.playerTexture.mipMapBias = -1;
     }
     public virtual void Main() {
           // Main allocates truckArray with room for the opponents plus the player; initTrucks
           // writes into it.
-          truckArray= new truckClass[( opposantNumber+ 1 )];
+          truckArray= new truckClass[opposantNumber+ 1];
     }
 }
