@@ -105,7 +105,7 @@ public class vehicleia : MonoBehaviour
 
     //IA
     public int difficulty = 1;
-	private float difficultyParametter = 5;
+	private float difficultyParameter = 5;
 	private float smoothThrottle = 0.02f;
 	
 	private int testId = 0;
@@ -431,20 +431,19 @@ public class vehicleia : MonoBehaviour
     
     public virtual void initdifficulty()
     {
-    	int num = difficulty;
-    	if(num == 1)
+    	if(difficulty == 1)
     	{
-    		difficultyParametter = 4;
+    		difficultyParameter = 4;
     		smoothThrottle = 0.1f;
     	}
-    	else if(num == 2)
+    	else if(difficulty == 2)
     	{
-    		difficultyParametter = 6;
+    		difficultyParameter = 6;
     		smoothThrottle = 0.13f;
     	}
-    	else if(num == 3)
+    	else if(difficulty == 3)
     	{
-    		difficultyParametter = 8;
+    		difficultyParameter = 8;
     		smoothThrottle = 0.15f;
     	}
     }
@@ -468,8 +467,8 @@ public class vehicleia : MonoBehaviour
     public virtual void GetInput()
     {
         
-        float velocity = 0.02f;
-		float zero = 1;
+        float smoothTime = 0.02f;
+		float steerVelocity = 1;
 		
 		moveTar1();
 		
@@ -484,7 +483,7 @@ public class vehicleia : MonoBehaviour
         {
         	// When reversing, the steer sign is flipped because a car backing up turns the
         	// opposite way for the same wheel angle.
-        	steer = Mathf.SmoothDamp(steer, Mathf.Clamp(-vectorDir.x/8,-1,1), ref zero, velocity);
+        	steer = Mathf.SmoothDamp(steer, Mathf.Clamp(-vectorDir.x/8,-1,1), ref steerVelocity, smoothTime);
         	throttle = -1;
         }
 		
@@ -492,18 +491,18 @@ public class vehicleia : MonoBehaviour
 		{
 			// Dividing by 8 means a lateral offset of 8 units or more gives full lock; smaller
 			// offsets steer proportionally.
-			steer = Mathf.SmoothDamp(steer, Mathf.Clamp(vectorDir.x/8,-1,1), ref zero, velocity);
+			steer = Mathf.SmoothDamp(steer, Mathf.Clamp(vectorDir.x/8,-1,1), ref steerVelocity, smoothTime);
 		}
 
     }
     
     
     
-    public virtual void changeModel(bool @bool)
+    public virtual void changeModel(bool highDetail)
     {
     	GameObject[] tabGO1;
     	GameObject[] tabGO2;
-    	if(@bool)
+    	if(highDetail)
     	{
     		tabGO1 = tabHigh;
     		tabGO2 = tabLow;
@@ -541,8 +540,8 @@ public class vehicleia : MonoBehaviour
         // ahead on layer 8, counts as blocked. After more than 50 frames of this, it reverses.
         if(currentSpeed < 10 && throttle > 0.8f)
         {
-	        int ray1 = 256;
-	        if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0,0,1)), out hit1,10,ray1))
+	        int layerMask = 256;
+	        if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0,0,1)), out hit1,10,layerMask))
 	        {
 	        	blockedTime++;
 	        	if(blockedTime > 50){
@@ -582,10 +581,10 @@ public class vehicleia : MonoBehaviour
     public virtual void UpdateWheelGraphics()
     {
         int i = -1;
-        float forVelUntouched;
-        float latVelUntouched;
-        float wigthToLineFor;
-        float wigthToLineLat;
+        float forwardSlip;
+        float sidewaysSlip;
+        float slipLimit;
+        float skidWidth;
 		Vector3 skidPlacement;
 		
 		
@@ -608,14 +607,12 @@ public class vehicleia : MonoBehaviour
 				if(wheel.wheelHit.collider.material.dynamicFriction == 0.25f)
 				{
 					WheelFrictionCurve forwardCurve = wheel.collider.forwardFriction;
-					int stif = 9;
-					forwardCurve.stiffness = stif;
+					forwardCurve.stiffness = 9;
 					wheel.collider.forwardFriction = forwardCurve;
 					
 					
 					WheelFrictionCurve sidewaysCurve = wheel.collider.sidewaysFriction;
-					int stifS = 11;
-					sidewaysCurve.stiffness = stifS;
+					sidewaysCurve.stiffness = 11;
 					wheel.collider.sidewaysFriction = sidewaysCurve;
 					
 				}
@@ -623,23 +620,21 @@ public class vehicleia : MonoBehaviour
 				else
 				{
 					WheelFrictionCurve forwardCurve = wheel.collider.forwardFriction;
-					int stifA = 5;
-					forwardCurve.stiffness = stifA;
+					forwardCurve.stiffness = 5;
 					wheel.collider.forwardFriction = forwardCurve;
 					
 					
 					WheelFrictionCurve sidewaysCurve = wheel.collider.sidewaysFriction;
-					int stifSA = 7;
-					sidewaysCurve.stiffness = stifSA;
+					sidewaysCurve.stiffness = 7;
 					wheel.collider.sidewaysFriction = sidewaysCurve;
 				}
 				
 							
-				latVelUntouched = Mathf.Abs(wheel.wheelHit.sidewaysSlip);//velocity
-				forVelUntouched = Mathf.Abs(wheel.wheelHit.forwardSlip);
+				sidewaysSlip = Mathf.Abs(wheel.wheelHit.sidewaysSlip);
+				forwardSlip = Mathf.Abs(wheel.wheelHit.forwardSlip);
 				
-				wigthToLineFor = 6;
-				wigthToLineLat = 0.5f;
+				slipLimit = 6;
+				skidWidth = 0.5f;
 				
 				//position 
 				skidPlacement = new Vector3(0,0.1f,0);
@@ -652,20 +647,20 @@ public class vehicleia : MonoBehaviour
 				
 				if(wheel.steerWheel)
 					{
-						wigthToLineFor = 9;
-						wigthToLineLat = 0.3f;
+						slipLimit = 9;
+						skidWidth = 0.3f;
 					}
 				
 				// Sideways slip is checked before forward slip, so at most one mark is added per
 				// wheel per frame. Mark intensity is twice the amount by which slip exceeds the
 				// threshold.
-				if(latVelUntouched > wigthToLineFor && skidmarks != null)
+				if(sidewaysSlip > slipLimit && skidmarks != null)
 				{
-					wheel.lastSkidMark = skidmarks.AddSkidMark(transform.TransformPoint(transform.InverseTransformPoint(wheel.wheelHit.point) + skidPlacement) + rigidbody.velocity*Time.deltaTime, -wheel.wheelHit.normal,(latVelUntouched-wigthToLineFor)*2, wheel.lastSkidMark, wigthToLineLat);
+					wheel.lastSkidMark = skidmarks.AddSkidMark(transform.TransformPoint(transform.InverseTransformPoint(wheel.wheelHit.point) + skidPlacement) + rigidbody.velocity*Time.deltaTime, -wheel.wheelHit.normal,(sidewaysSlip-slipLimit)*2, wheel.lastSkidMark, skidWidth);
 				}
-				else if(forVelUntouched > wigthToLineFor && skidmarks != null)
+				else if(forwardSlip > slipLimit && skidmarks != null)
 				{
-					wheel.lastSkidMark = skidmarks.AddSkidMark(transform.TransformPoint(transform.InverseTransformPoint(wheel.wheelHit.point) + skidPlacement) + rigidbody.velocity*Time.deltaTime, -wheel.wheelHit.normal,(forVelUntouched-wigthToLineFor)*2, wheel.lastSkidMark, wigthToLineLat);
+					wheel.lastSkidMark = skidmarks.AddSkidMark(transform.TransformPoint(transform.InverseTransformPoint(wheel.wheelHit.point) + skidPlacement) + rigidbody.velocity*Time.deltaTime, -wheel.wheelHit.normal,(forwardSlip-slipLimit)*2, wheel.lastSkidMark, skidWidth);
 				}
 				
 				else
@@ -691,8 +686,8 @@ public class vehicleia : MonoBehaviour
 		        if (wheel.steerWheel)
 		        {
 		        	Vector3 turnAngle = wheel.wheelGraphic.parent.localEulerAngles;
-		            turnAngle.y = (steer * ((45) / (1 + Mathf.Abs(currentSpeed) / (steeringreduction))));
-		            wheel.wheelGraphic.parent.localEulerAngles = (turnAngle);
+		            turnAngle.y = steer * (45 / (1 + Mathf.Abs(currentSpeed) / steeringreduction));
+		            wheel.wheelGraphic.parent.localEulerAngles = turnAngle;
 		        }
 		        // rpm * 6 converts revolutions per minute to degrees per second (360 / 60).
 		        wheel.wheelGraphic.Rotate(wheel.collider.rpm *6* Time.deltaTime, 0, 0);
@@ -788,16 +783,16 @@ public class vehicleia : MonoBehaviour
     {
     	
     	WheelHit Hit;
-    	float x = 1.0f;
-        float y = 1.0f;
-        float _x = 1.0f;
-        float _y = 1.0f;
+    	float travelFL = 1.0f;
+        float travelFR = 1.0f;
+        float travelBL = 1.0f;
+        float travelBR = 1.0f;
         
         
-        float num = 150000;
+        float antiRoll = 150000;
         // A drag against the velocity is applied at each grounded wheel that is not on the
         // 0.25-friction surface, which damps sliding.
-        Vector3 Skid = -rigidbody.velocity*500;
+        Vector3 drag = -rigidbody.velocity*500;
         
       	float forward_diffTimesAbsForce;
         float right_diffTimesAbsForce;
@@ -812,37 +807,37 @@ public class vehicleia : MonoBehaviour
         	// The compression of each wheel is computed from where the ground hit lies along the
         	// collider's local down axis, offset by 0.5 and scaled by 4. A wheel off the ground
         	// keeps the default of 1.
-        	x = (-transfFL.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
-        	if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(Skid,transfFL.position);
+        	travelFL = (-transfFL.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
+        	if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(drag,transfFL.position);
         	
         }
         bool FR = collidFR.GetGroundHit(out Hit);
         if (FR) 
         {
-             y = (-transfFR.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
-             if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(Skid,transfFR.position);
+             travelFR = (-transfFR.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
+             if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(drag,transfFR.position);
         }
         
         bool BL = collidBL.GetGroundHit(out Hit);
         if (BL) 
         {
-        	_x = (-transfBL.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
-        	if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(Skid,transfBL.position);
+        	travelBL = (-transfBL.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
+        	if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(drag,transfBL.position);
         }
         
         bool BR = collidBR.GetGroundHit(out Hit);
         if (BR) 
         {
-             _y = (-transfBR.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
-             if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(Skid,transfBR.position);
+             travelBR = (-transfBR.InverseTransformPoint( Hit.point ).y - 0.5f)*4;
+             if(Hit.collider.material.dynamicFriction != 0.25f) rigidbody.AddForceAtPosition(drag,transfBR.position);
         }
          
         // Left-right compression differences at each axle, and front-rear differences at each
         // side, become opposing vertical forces that resist roll and pitch.
-        forward_diffTimesAbsForce = (x-y) * num;
-        right_diffTimesAbsForce = (_x-_y) * num;
-        antiSwing = (x-_x) * num * 0.25f;
-        antiBalancing = (y-_y) * num * 0.25f;
+        forward_diffTimesAbsForce = (travelFL-travelFR) * antiRoll;
+        right_diffTimesAbsForce = (travelBL-travelBR) * antiRoll;
+        antiSwing = (travelFL-travelBL) * antiRoll * 0.25f;
+        antiBalancing = (travelFR-travelBR) * antiRoll * 0.25f;
             
             
             
@@ -864,7 +859,7 @@ public class vehicleia : MonoBehaviour
     
     public virtual void iaTest()
     {
-        int ray1 = 256;
+        int layerMask = 256;
         
         float step = 2;
         
@@ -874,7 +869,7 @@ public class vehicleia : MonoBehaviour
         {
         	case 1:
         	{
-        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(-0.25f,0,0)), out hit1,3,ray1))
+        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(-0.25f,0,0)), out hit1,3,layerMask))
 	        {	
 	        	offset += step/2;
 	        }
@@ -883,7 +878,7 @@ public class vehicleia : MonoBehaviour
         	
         	case 2:
         	{
-        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(-0.5f,0,1)), out hit1,8,ray1))
+        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(-0.5f,0,1)), out hit1,8,layerMask))
 	        {
 	        	offset += step;
 	        }
@@ -891,7 +886,7 @@ public class vehicleia : MonoBehaviour
         	}
         	case 3:
         	{
-        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0,0,1)), out hit1,10,ray1))
+        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0,0,1)), out hit1,10,layerMask))
 	        {	
 	        	// Random.Range with int arguments (-1, 2) returns -1, 0 or 1, so a hit dead ahead
 	        	// shifts the offset either way or not at all.
@@ -902,7 +897,7 @@ public class vehicleia : MonoBehaviour
 	        
 	        case 4:
         	{
-        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0.5f,0,1)), out hit1,8,ray1))
+        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0.5f,0,1)), out hit1,8,layerMask))
 	        {	
 	        	offset -= step;
 	        }
@@ -911,7 +906,7 @@ public class vehicleia : MonoBehaviour
 	        
 	        case 5:
         	{
-        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0.25f,0,0)), out hit1,3,ray1))
+        	if(Physics.Raycast(transform.position, transform.TransformDirection (new Vector3(0.25f,0,0)), out hit1,3,layerMask))
 	        {	
 	        	offset -= step/2;
 	        }
@@ -932,36 +927,36 @@ public class vehicleia : MonoBehaviour
 
 	public virtual void moveTar1()
 	{
-		int num = getNearest();
+		int nearest = getNearest();
         
-        int nextID = num+2;
-        int nextID2 = num+6;
-        float zero = 0;
+        int target1ID = nearest+2;
+        int target2ID = nearest+6;
+        float throttleVelocity = 0;
         
         // Indices past the end wrap to the start: with 100 waypoints and a nearest index of 99,
-        // nextID becomes 1.
-        if(nextID > array3Length-1) nextID = 0-array3Length+num+2;
-        if(nextID2 > array3Length-1) nextID2 = 0-array3Length+num+6;
+        // target1ID becomes 1.
+        if(target1ID > array3Length-1) target1ID = 0-array3Length+nearest+2;
+        if(target2ID > array3Length-1) target2ID = 0-array3Length+nearest+6;
         
-        tarjetteGO.transform.position = array3dp[nextID].position;
-		tarjette2GO.transform.position = array3dp[nextID2].position;
+        tarjetteGO.transform.position = array3dp[target1ID].position;
+		tarjette2GO.transform.position = array3dp[target2ID].position;
 		
-		float angle = Mathf.Abs(transform.InverseTransformPoint(tarjette2GO.transform.position).x);
+		float lateralOffset = Mathf.Abs(transform.InverseTransformPoint(tarjette2GO.transform.position).x);
 		
         
         // Target speed falls as the far target moves to one side. Higher difficulty values slow
         // more in bends, and the result is clamped to 60..160 km/h.
-        float speedIA = Mathf.Clamp(170-(angle*difficultyParametter), 60, 160);
+        float speedIA = Mathf.Clamp(170-(lateralOffset*difficultyParameter), 60, 160);
         
         
         if(currentSpeed < speedIA)
         {
-        	throttle = Mathf.SmoothDamp(throttle, 1, ref zero, Random.Range(smoothThrottle-0.08f,smoothThrottle));
+        	throttle = Mathf.SmoothDamp(throttle, 1, ref throttleVelocity, Random.Range(smoothThrottle-0.08f,smoothThrottle));
         }
         
         else
         {
-        	throttle = Mathf.SmoothDamp(throttle, -1, ref zero, Random.Range(0.01f,0.14f));
+        	throttle = Mathf.SmoothDamp(throttle, -1, ref throttleVelocity, Random.Range(0.01f,0.14f));
         	
         }
         
