@@ -169,13 +169,9 @@ public class GUI_functions_script : MonoBehaviour
 		// validName succeeds.
 		if (PlayerPrefs.HasKey("Player Name"))
 		{
-			int num = 0;
-			GameObject[] array = panelToHide;
-			int length = array.Length;
-			while (num < length)
+			foreach (GameObject panel in panelToHide)
 			{
-				array[num].SetActiveRecursively(false);
-				num = checked(num + 1);
+				panel.SetActiveRecursively(false);
 			}
 			menuName.SetActiveRecursively(false);
 			scene_manager_script.player_name = PlayerPrefs.GetString("Player Name");
@@ -537,63 +533,49 @@ public class GUI_functions_script : MonoBehaviour
 				{
 					// The panels are enabled while rows are added and hidden again afterwards.
 					// Each list is presumably populated while its panel is active.
-					int num = 0;
-					GameObject[] array = classementPanelToHide;
-					int length = array.Length;
-					while (num < length)
+					foreach (GameObject panel in classementPanelToHide)
 					{
-						array[num].SetActiveRecursively(true);
-						num = checked(num + 1);
+						panel.SetActiveRecursively(true);
 					}
 					scene_manager_script.XMLRanking(result);
 					list1.ClearList(true);
-					int num2 = 0;
 					// rankName and rankScore arrays are read in parallel by index. A score that
 					// float.Parse cannot read throws and aborts the coroutine partway through.
-					while (num2 < scene_manager_script.rankName1.length)
+					for (int i = 0; i < scene_manager_script.rankName1.length; i++)
 					{
-						r = checked(num2 + 1);
-						n = (string)scene_manager_script.rankName1[num2];
-						s = float.Parse((string)scene_manager_script.rankScore1[num2]);
+						r = i + 1;
+						n = (string)scene_manager_script.rankName1[i];
+						s = float.Parse((string)scene_manager_script.rankScore1[i]);
 						line = (GameObject)UnityEngine.Object.Instantiate(line_prefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 						scptTemp = line.GetComponent<prefab_ligne_script>();
 						scptTemp.fill(r, n, s);
 						list1.AddItem(line);
-						num2 = checked(num2 + 1);
 					}
 					list2.ClearList(true);
-					int num3 = 0;
-					while (num3 < scene_manager_script.rankName2.length)
+					for (int i = 0; i < scene_manager_script.rankName2.length; i++)
 					{
-						r = checked(num3 + 1);
-						n = (string)scene_manager_script.rankName2[num3];
-						s = float.Parse((string)scene_manager_script.rankScore2[num3]);
+						r = i + 1;
+						n = (string)scene_manager_script.rankName2[i];
+						s = float.Parse((string)scene_manager_script.rankScore2[i]);
 						line = (GameObject)UnityEngine.Object.Instantiate(line_prefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 						scptTemp = line.GetComponent<prefab_ligne_script>();
 						scptTemp.fill(r, n, s);
 						list2.AddItem(line);
-						num3 = checked(num3 + 1);
 					}
 					list3.ClearList(true);
-					int num4 = 0;
-					while (num4 < scene_manager_script.rankName3.length)
+					for (int i = 0; i < scene_manager_script.rankName3.length; i++)
 					{
-						r = checked(num4 + 1);
-						n = (string)scene_manager_script.rankName3[num4];
-						s = float.Parse((string)scene_manager_script.rankScore3[num4]);
+						r = i + 1;
+						n = (string)scene_manager_script.rankName3[i];
+						s = float.Parse((string)scene_manager_script.rankScore3[i]);
 						line = (GameObject)UnityEngine.Object.Instantiate(line_prefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 						scptTemp = line.GetComponent<prefab_ligne_script>();
 						scptTemp.fill(r, n, s);
 						list3.AddItem(line);
-						num4 = checked(num4 + 1);
 					}
-					int num5 = 0;
-					GameObject[] array2 = classementPanelToHide;
-					int length2 = array2.Length;
-					while (num5 < length2)
+					foreach (GameObject panel in classementPanelToHide)
 					{
-						array2[num5].SetActiveRecursively(false);
-						num5 = checked(num5 + 1);
+						panel.SetActiveRecursively(false);
 					}
 				}
 				// Scrolling to the end and then back to the top appears to force each list to
@@ -711,8 +693,7 @@ public class GUI_functions_script : MonoBehaviour
 	public virtual void launchMenu()
 	{
 		menuBase.SetActiveRecursively(true);
-		GameObject[] array = panelToHide;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in panelToHide)
 		{
 			gameObject.SetActiveRecursively(false);
 		}
