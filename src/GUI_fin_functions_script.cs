@@ -340,9 +340,9 @@ public class GUI_fin_functions_script : MonoBehaviour {
 		int seconds = 0;
 		int minutes = 0;
 
-		string a = string.Empty;
-		string b = string.Empty;
-		string c = string.Empty;
+		string minuteText = string.Empty;
+		string secondText = string.Empty;
+		string milliSecText = string.Empty;
 		
 		string returnTime = string.Empty;
 		
@@ -352,24 +352,24 @@ public class GUI_fin_functions_script : MonoBehaviour {
 			minutes = (int)Mathf.Floor(Mathf.Floor(t)/60);
 			seconds = (int)(Mathf.Floor(t) - (minutes*60));
 			
-			a = minutes.ToString();
+			minuteText = minutes.ToString();
 			
-			if(a.Length == 1)
-				a = "0" + a;
+			if(minuteText.Length == 1)
+				minuteText = "0" + minuteText;
 			
-			b = seconds.ToString();
+			secondText = seconds.ToString();
 			
-			if(b.Length == 1)
-				b = "0" + b;
+			if(secondText.Length == 1)
+				secondText = "0" + secondText;
 			
-			c = millis.ToString();
+			milliSecText = millis.ToString();
 			
-			if(c.Length == 1) 
-				c = "00" + c; 
-			else if(c.Length == 2) 
-				c = "0" + c; 
+			if(milliSecText.Length == 1) 
+				milliSecText = "00" + milliSecText; 
+			else if(milliSecText.Length == 2) 
+				milliSecText = "0" + milliSecText; 
 			
-			returnTime = a + "' " + b + "'' " + c;
+			returnTime = minuteText + "' " + secondText + "'' " + milliSecText;
 	
 		}
 		else 

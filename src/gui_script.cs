@@ -42,9 +42,9 @@ public class gui_script : MonoBehaviour {
 	private	int milliSec;
 	private	int second;
 	private	int minute;
-	private	string string1 = string.Empty;
-	private	string string2 = string.Empty;
-	private	string string3 = string.Empty;
+	private	string minuteText = string.Empty;
+	private	string secondText = string.Empty;
+	private	string milliSecText = string.Empty;
 	private	int lastPos;
 	private	int lastLap;
 	private	int delais;
@@ -140,17 +140,17 @@ public class gui_script : MonoBehaviour {
 			minute = (int)Mathf.Floor(Mathf.Floor(game_manager_script.timer)/60);
 			second = (int)(Mathf.Floor(game_manager_script.timer)-minute*60);
 			
-			string1 = minute.ToString();
-			if(string1.Length==1) string1 =  "0"+string1;
+			minuteText = minute.ToString();
+			if(minuteText.Length==1) minuteText =  "0"+minuteText;
 			
-			string2 = second.ToString();
-			if(string2.Length==1)		string2 = "0"+string2;	
+			secondText = second.ToString();
+			if(secondText.Length==1)		secondText = "0"+secondText;	
 			
-			string3 = milliSec.ToString();
+			milliSecText = milliSec.ToString();
 			// Pads milliseconds to three digits, so 7 becomes 007 and 45 becomes 045.
-			if(string3.Length==1)			string3 = "00"+string3;//0,1,2,3...
-			else if(string3.Length==2)		string3 =  "0"+string3;
-			textfieldTotalT.Text = string1 +"' "+ string2+"'' "+ string3;
+			if(milliSecText.Length==1)			milliSecText = "00"+milliSecText;//0,1,2,3...
+			else if(milliSecText.Length==2)		milliSecText =  "0"+milliSecText;
+			textfieldTotalT.Text = minuteText +"' "+ secondText+"'' "+ milliSecText;
 		
 		
 			milliSec = (int)Mathf.Floor((game_manager_script.lapTimer - Mathf.Floor(game_manager_script.lapTimer))*1000);
@@ -158,16 +158,16 @@ public class gui_script : MonoBehaviour {
 			minute = (int)Mathf.Floor(Mathf.Floor(game_manager_script.lapTimer)/60);
 			second = (int)(Mathf.Floor(game_manager_script.lapTimer)-minute*60);
 			
-			string1 = minute.ToString();
-			if(string1.Length==1) string1 =  "0"+string1;
+			minuteText = minute.ToString();
+			if(minuteText.Length==1) minuteText =  "0"+minuteText;
 			
-			string2 = second.ToString();
-			if(string2.Length==1)		string2 = "0"+string2;	
+			secondText = second.ToString();
+			if(secondText.Length==1)		secondText = "0"+secondText;	
 			
-			string3 = milliSec.ToString();
-			if(string3.Length==1)			string3 = "00"+string3;//0,1,2,3...
-			else if(string3.Length==2)		string3 =  "0"+string3;
-			textfieldLapT.Text = string1 +"' "+ string2+"'' "+ string3;
+			milliSecText = milliSec.ToString();
+			if(milliSecText.Length==1)			milliSecText = "00"+milliSecText;//0,1,2,3...
+			else if(milliSecText.Length==2)		milliSecText =  "0"+milliSecText;
+			textfieldLapT.Text = minuteText +"' "+ secondText+"'' "+ milliSecText;
 				
 		
 		

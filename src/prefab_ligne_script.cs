@@ -14,9 +14,9 @@ public class prefab_ligne_script : MonoBehaviour {
 	private	int second;
 	private	int minute;
 	
-	private	string string1 = string.Empty;
-	private	string string2 = string.Empty;
-	private	string string3 = string.Empty;
+	private	string minuteText = string.Empty;
+	private	string secondText = string.Empty;
+	private	string milliSecText = string.Empty;
 	
 	public void fill(int num, string pName, float pTime)
 	{
@@ -31,15 +31,15 @@ public class prefab_ligne_script : MonoBehaviour {
 		
 		
 		
-		string1 = minute.ToString();
-		string2 = second.ToString();
-		if(string2.Length==1)		string2 = "0"+string2;	
+		minuteText = minute.ToString();
+		secondText = second.ToString();
+		if(secondText.Length==1)		secondText = "0"+secondText;	
 		
-		string3 = milliSec.ToString();
+		milliSecText = milliSec.ToString();
 		// Milliseconds padded to three digits, e.g. 5 becomes 005.
-		if(string3.Length==1)			string3 = "00"+string3;
-		else if(string3.Length==2)		string3 =  "0"+string3;
+		if(milliSecText.Length==1)			milliSecText = "00"+milliSecText;
+		else if(milliSecText.Length==2)		milliSecText =  "0"+milliSecText;
 		
-		playerTime.Text = string1 +"'"+ string2+"''"+ string3;
+		playerTime.Text = minuteText +"'"+ secondText+"''"+ milliSecText;
 	}
 }
