@@ -72,8 +72,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 			truckClass truck = null;
 			for(int i = 0; i < game_manager_script.truckArray.Length; i++){
 				truck = game_manager_script.truckArray[i];
-				int temp = truck.points;
-				truck.totalPoints = truck.totalPoints - temp;
+				truck.totalPoints = truck.totalPoints - truck.points;
 				scene_manager_script.playersPts[i] = truck.totalPoints;
 			}
 		}
@@ -105,7 +104,6 @@ public class GUI_fin_functions_script : MonoBehaviour {
 			int i;
 			truckClass truck;
 			for(i = 0; i < tab1.length; i++){
-				truck = null;
 				truck = (truckClass)tab1[i];
 				truck.points = rewardTab[i];
 				truck.totalPoints = truck.totalPoints + rewardTab[i];
@@ -115,8 +113,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 			// give total points
 			for(int j = 0; j < game_manager_script.truckArray.Length; j++){
 				truck = game_manager_script.truckArray[j];
-				int temp = (int)scene_manager_script.playersPts[j];
-				truck.totalPoints = truck.totalPoints + temp;
+				truck.totalPoints = truck.totalPoints + (int)scene_manager_script.playersPts[j];
 				scene_manager_script.playersPts[j] = truck.totalPoints;
 
 			}
@@ -144,9 +141,9 @@ public class GUI_fin_functions_script : MonoBehaviour {
 
 	public void validMail(){
 		bool test = false;
-		string[] temp = textt.Split("@"[0]);
+		string[] temp = textt.Split('@');
 		if(temp.Length == 2){
-			string[] temp2 = temp[1].Split("."[0]);
+			string[] temp2 = temp[1].Split('.');
 			if(temp2.Length >= 2){
 				if(temp[0].Length >= 2 && temp2[0].Length >= 2 && temp2[temp2.Length - 1].Length >= 2)
 					test = true;
@@ -180,9 +177,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 
 	public System.Collections.IEnumerator sendScore() {
 
-		string clef = null;
-
-		clef = System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(WWW.EscapeURL("email=" + PlayerPrefs.GetString("email") + "&scoreid=" + scene_manager_script.track + "&score=" + scene_manager_script.score  + "&pseudo=" + WWW.EscapeURL(scene_manager_script.player_name) )));
+		string clef = System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(WWW.EscapeURL("email=" + PlayerPrefs.GetString("email") + "&scoreid=" + scene_manager_script.track + "&score=" + scene_manager_script.score  + "&pseudo=" + WWW.EscapeURL(scene_manager_script.player_name) )));
 
 		log.active = true;
 		log.Text = "submitting score ...";
@@ -207,8 +202,7 @@ public class GUI_fin_functions_script : MonoBehaviour {
 	public int getRank (Array t){
 		int i = 0;
 
-		truckClass truck = null;
-		truck = (truckClass)tabP[i];
+		truckClass truck = (truckClass)tabP[i];
 		while(truck.Name != scene_manager_script.player_name){
 			i++;
 			truck = (truckClass)tabP[i];
@@ -224,12 +218,11 @@ public class GUI_fin_functions_script : MonoBehaviour {
 		var quicktime = 0.0f;
 		var tabLenght = 0;
 
-		Array t = new Array();
+		Array t = tab;
 		Array t2 = new Array();
 
 		truckClass truck = null;
 
-		t = tab;
 
 		tabLenght = t.length;
 	
@@ -261,12 +254,11 @@ public class GUI_fin_functions_script : MonoBehaviour {
 		int quicktime = 0;
 		int tabLenght = 0;
 
-		Array t = new Array();
+		Array t = tab;
 		Array t2 = new Array();
 		
 		truckClass truck = null;
 		
-		t = tab;
 	
 		tabLenght = t.length;
 
