@@ -379,7 +379,7 @@ public class Vehicle : MonoBehaviour
 
 	public virtual void InitalizeGearBox()
 	{
-		minSpeed = 6.2831855f * wheels[1].collider.radius * (1000 / gearArray[0]) * 0.06f;
+		minSpeed = 2 * Mathf.PI * wheels[1].collider.radius * (1000 / gearArray[0]) * 0.06f;
 		return;
 	}
 

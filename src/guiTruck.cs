@@ -26,9 +26,8 @@ public class guiTruck : MonoBehaviour
 			steer = 0;
 		}
 		smoothsteer = Mathf.SmoothDamp(smoothsteer, steer, ref yVelocity, smoothTime * Time.deltaTime);
-		float z = smoothsteer;
 		Vector3 eulerAngles = transform.eulerAngles;
-		eulerAngles.z = z;
+		eulerAngles.z = smoothsteer;
 		transform.eulerAngles = eulerAngles;
 		return;
 	}

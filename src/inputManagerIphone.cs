@@ -5,8 +5,6 @@ public class InputManagerIphone : UnityEngine.MonoBehaviour {
     public static float camSteer;
     public static bool acc;
     public static bool braking;
-    static InputManagerIphone() {
-    }
     /// <summary>
     /// Throttle is computed before steering each frame; both read flags and settings that other
     /// scripts set between frames.
@@ -23,7 +21,7 @@ public class InputManagerIphone : UnityEngine.MonoBehaviour {
         float range= UnityEngine.Mathf.Lerp((1- scene_manager_script.sensitivity), 0.5f, 0.9f);
         // Dividing by range rescales the clamped tilt to -1..1, and the sign is flipped so tilting
         // one way steers the other; tilt 0.3 with range 0.45 gives steer about -0.67.
-        if(((vel< -0.05f ) || (!((vel<= 0.05f)))))steer = -UnityEngine.Mathf.Clamp(vel, -range, range) *(1/ range);
+        if(vel< -0.05f || !(vel<= 0.05f))steer = -UnityEngine.Mathf.Clamp(vel, -range, range) *(1/ range);
         else steer = 0;
         camSteer= UnityEngine.Mathf.SmoothDamp(camSteer, steer, ref steerSmooth, (4* UnityEngine.Time.deltaTime));
     }

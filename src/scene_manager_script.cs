@@ -167,9 +167,7 @@ public class scene_manager_script : MonoBehaviour {
 		rankName3.Clear();
 		rankScore3.Clear();
 
-		string myString = t;
-		
-		TinyXmlReader xml = new TinyXmlReader (myString);
+		TinyXmlReader xml = new TinyXmlReader (t);
 		
 		while(xml.Read()) { 
 			if(xml.tagName == "rank1"  && xml.isOpeningTag) { 

@@ -323,7 +323,7 @@ public class vehicleia : MonoBehaviour
         // Speed reached in first gear at 1000 RPM: circumference 2*pi*r times wheel RPM (1000 /
         // first ratio) times 0.06 gives km/h. With r = 0.5 and ratio 4, that is about 3.14 * 250 *
         // 0.06, or 47.
-        minSpeed = 2 * 3.1415927f * wheels[1].collider.radius * (1000 / gearArray[0]) * .06f;
+        minSpeed = 2 * Mathf.PI * wheels[1].collider.radius * (1000 / gearArray[0]) * .06f;
     }
     
     public virtual void InitparticlesBrake()
