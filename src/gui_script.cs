@@ -33,7 +33,7 @@ public class gui_script : MonoBehaviour {
 	private	string textLapTime;
 	
 	
-	private	GameObject scpt;
+	private	GameObject gameManagerObject;
 	private	game_manager_script gameManager;
 	private	UVAnimation packed;
 	
@@ -76,7 +76,7 @@ public class gui_script : MonoBehaviour {
 	/// </summary>
 	public void Start ()
 	{
-		scpt = GameObject.Find("game_manager");
+		gameManagerObject = GameObject.Find("game_manager");
 		
 	
 		textfield = gam.GetComponent<SpriteText>();
@@ -89,7 +89,7 @@ public class gui_script : MonoBehaviour {
 		posMax = PosMax.GetComponent<SpriteText>();
 		lapMax = LapMax.GetComponent<SpriteText>();
 		
-		gameManager = scpt.GetComponent<game_manager_script>();
+		gameManager = gameManagerObject.GetComponent<game_manager_script>();
 		packed = pack.GetComponent<PackedSprite>().GetAnim("AnimationSpeed");
 		
 		// Counters are written once here so they show before the first refresh, which only comes

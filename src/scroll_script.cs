@@ -27,9 +27,9 @@ public class scroll_script : MonoBehaviour {
 	
 	
 	
-	private	PackedSprite scrt1;
-	private	PackedSprite scrt2;
-	private	PackedSprite scrt3;
+	private	PackedSprite sprite1;
+	private	PackedSprite sprite2;
+	private	PackedSprite sprite3;
 	
 	private	float x_1;
 	private	float x_2;
@@ -46,9 +46,9 @@ public class scroll_script : MonoBehaviour {
 	screenWidth = 1;
 	screenHeight = 1;
 	
-	scrt1 = spt1.GetComponent<PackedSprite>();
-	scrt2 = spt2.GetComponent<PackedSprite>();
-	scrt3 = spt3.GetComponent<PackedSprite>();
+	sprite1 = spt1.GetComponent<PackedSprite>();
+	sprite2 = spt2.GetComponent<PackedSprite>();
+	sprite3 = spt3.GetComponent<PackedSprite>();
 	
 	x_1 = posX_1/screenWidth;
 	x_2 = posX_2/screenWidth;
@@ -79,9 +79,9 @@ public class scroll_script : MonoBehaviour {
 		else if(x_2 <= -600/screenWidth)		x_2+=(3000/screenWidth)	;
 		else if(x_3 <= -600/screenWidth)		x_3+=(3000/screenWidth)	;
 		
-		scrt1.PositionOnScreen(Mathf.FloorToInt(x_1) ,(int)(posY_1/screenHeight), posZ_1);
-		scrt2.PositionOnScreen(Mathf.FloorToInt(x_2) ,(int)(posY_2/screenHeight), posZ_2);
-		scrt3.PositionOnScreen(Mathf.FloorToInt(x_3) ,(int)(posY_3/screenHeight), posZ_3);
+		sprite1.PositionOnScreen(Mathf.FloorToInt(x_1) ,(int)(posY_1/screenHeight), posZ_1);
+		sprite2.PositionOnScreen(Mathf.FloorToInt(x_2) ,(int)(posY_2/screenHeight), posZ_2);
+		sprite3.PositionOnScreen(Mathf.FloorToInt(x_3) ,(int)(posY_3/screenHeight), posZ_3);
 		}
 	}
 }
