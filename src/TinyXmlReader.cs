@@ -23,20 +23,20 @@ public class TinyXmlReader
     
     public virtual bool Read ()
     {
-        idx = (xmlString.IndexOf("<", idx));
-        if ((idx == - 1))
+        idx = xmlString.IndexOf("<", idx);
+        if (idx == -1)
         {
             return false;
         }
-        idx = (idx + 1);
+        idx = idx + 1;
         int endIdx= xmlString.IndexOf(">", idx);
-        if ((endIdx == - 1))
+        if (endIdx == -1)
         {
             return false;
         }
         // tagName is the raw text between the brackets, including any attributes or a trailing
         // slash.
-        tagName = (xmlString.Substring(idx, endIdx - idx));
+        tagName = xmlString.Substring(idx, endIdx - idx);
         idx = endIdx;
         if (tagName.StartsWith("/"))
         {
@@ -52,8 +52,8 @@ public class TinyXmlReader
         if(isOpeningTag)
         {
             int startIdx= xmlString.IndexOf("<", idx);
-            if (startIdx == - 1) startIdx = xmlString.Length;
-            content =  (xmlString.Substring(idx+1, startIdx-idx-1));
+            if (startIdx == -1) startIdx = xmlString.Length;
+            content =  xmlString.Substring(idx+1, startIdx-idx-1);
             content= content.Trim();
         }
         return true;
