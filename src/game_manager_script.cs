@@ -248,7 +248,6 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             if(k<= opposantNumber)
             {
                 UnityEngine.GameObject tempIa= UnityEngine.Object.Instantiate(this.iaTruck, tempStart.position+ new UnityEngine.Vector3(0f, 0.5f, 0f), tempStart.rotation) as UnityEngine.GameObject;
-                UnityScript.Lang.UnityRuntimeServices.Update(enumerator, tempStart);
                 int difficultyLevel= scene_manager_script.diff;
                 // Difficulty setting 1 always gives AI level 3; setting 2 mixes levels 2 and 3,
                 // and setting 3 mixes levels 1 and 2.
@@ -266,7 +265,6 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
             else
             {
                 UnityEngine.GameObject player= UnityEngine.Object.Instantiate(this.playerTruck, tempStart.position+ new UnityEngine.Vector3(0f, 0.5f, 0f), tempStart.rotation) as UnityEngine.GameObject;
-                UnityScript.Lang.UnityRuntimeServices.Update(enumerator, tempStart);
                 player.GetComponent<Vehicle>().truckClassReference = TruckClass;
                 if(scene_manager_script.truck== 2)player_color = mat2;
                 else player_color = mat1;
@@ -302,7 +300,6 @@ public class game_manager_script : UnityEngine.MonoBehaviour {
         while(enumerator.MoveNext()){
             UnityEngine.AudioSource sound= enumerator.Current as UnityEngine.AudioSource;
             sound.Play();
-            UnityScript.Lang.UnityRuntimeServices.Update(enumerator, sound);
         }
         activeSoundsArray.Clear();
         // Time is restored after the sounds restart.

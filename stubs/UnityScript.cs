@@ -33,8 +33,5 @@ namespace UnityScript.Lang
 	public static class UnityRuntimeServices
 	{
 		public static IEnumerator GetEnumerator(object o) => ((IEnumerable)o).GetEnumerator();
-
-		/// <summary>Writes a changed value type back into the collection; the game's loops change none.</summary>
-		public static void Update(IEnumerator e, object value) { }
 	}
 }
